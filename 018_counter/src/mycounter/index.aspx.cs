@@ -1,0 +1,52 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+
+namespace mycounter
+{
+	///<summary>
+	///index page
+	///</summary>
+	public class myindex : System.Web.UI.Page
+	{
+		protected System.Web.UI.WebControls.Label test;
+		public static DataView dv;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			if(Session["master"]==null)
+				Session["master"]="";
+
+			DataSet ds2 = new DataSet();
+			ds2 = counter.SQLConn.ExecuteSqlForDataSet("select * from CounterInfo");
+			dv = ds2.Tables[0].DefaultView;
+
+			if(Session["whatcan"]==null)
+				Session["whatcan"]=dv[0].Row["whatcan"].ToString();
+			if ((Session["master"].ToString()!="master")&&(int.Parse(Session["whatcan"].ToString()) < 1))
+			{
+				Response.Redirect("help.aspx?id=004&error=本统计系统管理员不允许访客查看任何信息。");
+			}
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// 设计 Web 窗体所必需的
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

@@ -335,7 +335,7 @@ public class GetHtml
                     hostname = hostname.Substring(hostname.IndexOf(".") + 1, hostname.Length - hostname.IndexOf(".") - 1);
                 }
 
-                strcheck = GetPage("http://licence.example/copycheck.aspx?url=" + hostname);
+                strcheck = GetPage(System.Configuration.ConfigurationManager.AppSettings["licenceserver"] + "?url=" + hostname);
 
                 HttpCookie copycookie = new HttpCookie("copyright");
                 copycookie.Expires = DateTime.Now.AddMinutes(1);

@@ -4,4 +4,5 @@
 var app = WebApplication.Create(args);
 app.Urls.Add("http://127.0.0.1:8090");
 app.MapGet("/", () => "stand-ins");
+Licence.Map(app);
 app.Run();

@@ -16,6 +16,12 @@ public class DBClass
     {
     }
 
+    //栏目下拉树，同 MenuClass.type
+    public string type(DropDownList list, string pid)
+    {
+        return new MenuClass().type(list, pid);
+    }
+
     //执行查询，结果放在名为 tableName 的表中
     public static DataSet GetTableData(string sql, string tableName)
     {

@@ -52,7 +52,7 @@ public partial class admin_addbook : System.Web.UI.Page
                         content1.InnerHtml = ds.Tables["sql"].Rows[0]["content"].ToString();
                         txtProImg.Text = ds.Tables["sql"].Rows[0]["images"].ToString();
                         times.Text = ds.Tables["sql"].Rows[0]["addtime"].ToString();
-                        if (ds.Tables["sql"].Rows[0]["first"].ToString() == "1")
+                        if (ds.Tables["sql"].Rows[0]["front"].ToString() == "1")
                         {
                             CheckBox1.Checked = true;
                         }

@@ -5,4 +5,5 @@ var app = WebApplication.Create(args);
 app.Urls.Add("http://127.0.0.1:8090");
 app.MapGet("/", () => "stand-ins");
 Licence.Map(app);
+WeChat.Map(app);
 app.Run();

@@ -173,10 +173,10 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
         str += "}]\n";
         str += "}\n";
       
-        string dataStr = GetData("https://api.weixin.qq.com/cgi-bin/token?grant_type=client_credential&appid=" + wxId + "&secret=" + wxSecret);
+        string dataStr = GetData(System.Configuration.ConfigurationManager.AppSettings["WxApi"] + "token?grant_type=client_credential&appid=" + wxId + "&secret=" + wxSecret);
         dataStr = dataStr.Substring(17, dataStr.Length - 37);
         acc_token = dataStr;
-        GetPage("https://api.weixin.qq.com/cgi-bin/menu/create?access_token=" + dataStr + "", str);
+        GetPage(System.Configuration.ConfigurationManager.AppSettings["WxApi"] + "menu/create?access_token=" + dataStr + "", str);
 
     
 

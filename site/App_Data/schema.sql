@@ -60,7 +60,6 @@ CREATE TABLE product (
     info ntext DEFAULT '',
     content ntext DEFAULT '',
     front int DEFAULT 0,
-    first int DEFAULT 0,
     addtime datetime DEFAULT (getdate())
 )
 GO

@@ -1,5 +1,8 @@
 using Npgsql;
 
+// Tests share one running program and one database: run them one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests;
 
 /// <summary>Sets a test's rows up directly in PostgreSQL, the store behind the SQL Server stand-in.</summary>
@@ -37,6 +40,3 @@ public static class Db
         return v is DBNull ? null : v;
     }
 }
-
-// Tests share one running program and one database: run them one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]

@@ -58,9 +58,9 @@ public class _mNewsView : System.Web.UI.Page, System.Web.SessionState.IRequiresS
             {
                 string sqll = "select * from news where id=" + Request.QueryString["id"].ToString() + "";
                 DataSet dds = DBClass.GetTableData(sqll, "sql");
-                // The counter is raised before the news row is checked, so a numeric id with no
-                // news row still updates the addactive row with that id.
-                string sqlh = "update addactive set pubCount=pubCount+1 where id=" + Request.QueryString["id"].ToString() + "";     //更新点击量 
+                // The counter is raised before the news row is checked; a numeric id with no news
+                // row updates nothing.
+                string sqlh = "update news set pubCount=pubCount+1 where id=" + Request.QueryString["id"].ToString() + "";     //更新点击量 
                 DBClass.OperatorCommand(sqlh);
                 
                 //直接访问该页的时候

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Src="checkcode.aspx.cs" Inherits="_CheckCode" %>

@@ -1,0 +1,11 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="uc_footer" %>
+<div class="footer">
+    <ul>
+        <asp:Repeater ID="RepeaterTPF" runat="server">
+            <ItemTemplate><li><%# Eval("title") %></li></ItemTemplate>
+        </asp:Repeater>
+    </ul>
+    <asp:TextBox ID="lblkeybottom" runat="server" Visible="false" />
+    <p><%= lblkeybottom.Text %></p>
+    <p>Copyright &copy; <%= GetCopyDate() %> <%= allTitle %></p>
+</div>

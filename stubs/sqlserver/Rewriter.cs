@@ -48,6 +48,11 @@ static class Rewriter
             else if (c == '[') { int e = s.IndexOf(']', i); e = e < 0 ? n : e; r.Add(new Tok(K.Word, s[(i + 1)..e], true)); i = Math.Min(n, e + 1); }
             else if (c == '"') { int e = s.IndexOf('"', i + 1); e = e < 0 ? n : e; r.Add(new Tok(K.Word, s[(i + 1)..e], true)); i = Math.Min(n, e + 1); }
             else if (c == '@') { i++; while (i < n && (s[i] == '@' || char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '#' || s[i] == '$')) i++; r.Add(new Tok(K.Param, s[st..i])); }
+            else if (c == '0' && i + 1 < n && (s[i + 1] == 'x' || s[i + 1] == 'X'))
+            {
+                i += 2; while (i < n && Uri.IsHexDigit(s[i])) i++;
+                r.Add(new Tok(K.Str, "'\\x" + s[(st + 2)..i] + "'::bytea"));
+            }
             else if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(s[i + 1])))
             {
                 while (i < n && (char.IsDigit(s[i]) || s[i] == '.')) i++;
@@ -83,7 +88,7 @@ static class Rewriter
             if (t.Kind == K.Word && !t.Quoted && depth == 0 && first != null && SplitWords.Contains(t.Text))
             {
                 bool split = lineStart;
-                if (prev != null && (prev.Is("on") || prev.Is("union") || prev.Is("all") || prev.Is("except") || prev.Is("intersect") || prev.Is("as") || prev.P("("))) split = false;
+                if (prev != null && ((prev.Is("on") && (t.Is("delete") || t.Is("update"))) || prev.Is("union") || prev.Is("all") || prev.Is("except") || prev.Is("intersect") || prev.Is("as") || prev.P("("))) split = false;
                 if (t.Is("select") && first.Is("insert") && !hasSel) split = false;
                 if (t.Is("set") && first.Is("update")) split = false;
                 if (ifPending) { split = false; ifPending = false; }

@@ -39,8 +39,15 @@ if [ -d "$ROOT/stubs/web" ] && ! up 8090; then
 fi
 
 # Mono serves both applications over FastCGI; nginx in front of it
+# The counter's data_setup leaves an OleDbConnection whose finalizer throws under Mono (no OleDb):
+# a copy of the server with the legacy unhandled-exception policy keeps that from ending the process.
+FCGI=/usr/lib/mono/4.5/fastcgi-mono-server4.exe
+mkdir -p "$RUN/fastcgi"
+cp -u "$FCGI" /usr/lib/mono/4.5/Mono.WebServer2.dll "$RUN/fastcgi/"
+sed 's#</configuration>#<runtime><legacyUnhandledExceptionPolicy enabled="1"/></runtime></configuration>#' \
+    "$FCGI.config" >"$RUN/fastcgi/fastcgi-mono-server4.exe.config"
 if ! up 9000; then
-    MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$ROOT/site",/counter:"$ROOT/018_counter/src" \
+    MONO_IOMAP=all nohup mono "$RUN/fastcgi/fastcgi-mono-server4.exe" /applications=/:"$ROOT/site",/counter:"$ROOT/018_counter/src" \
         /socket=tcp:127.0.0.1:9000 /printlog=true >"$RUN/mono.log" 2>&1 &
     echo $! >"$RUN/mono.pid"
     wait_port 9000

@@ -110,7 +110,7 @@ public class melrivia_admin_addactive : System.Web.UI.Page
 
             if (ImgPath2 == "bmp" || ImgPath2 == "jpg" || ImgPath2 == "gif" || ImgPath2 == "JPG" || ImgPath2 == "BMP" || ImgPath2 == "GIF" || ImgPath2 == "png" || ImgPath2 == "PNG")
             {
-                FileUpload1.SaveAs(Server.MapPath("\\UpImg") + "\\" + Timename + "." +ImgPath2 );//路径试列，文件名中包含了日期
+                FileUpload1.SaveAs(Server.MapPath("UpImg") + "\\" + Timename + "." +ImgPath2 );//路径试列，文件名中包含了日期
 
                 txtProImg.Text = "UpImg/" + Timename + "." + ImgPath2;
             }

@@ -164,7 +164,7 @@ public partial class admin_addbook : System.Web.UI.Page
             if (file_path2 == "bmp" || file_path2 == "jpg" || file_path2 == "gif" || file_path2 == "JPG" || file_path2 == "BMP" || file_path2 == "GIF" || file_path2 == "png")
             {
                 //保存
-                FileUpload1.SaveAs(Server.MapPath("\\UpImg") + "\\" + new_name + "." + file_path2);
+                FileUpload1.SaveAs(Server.MapPath("UpImg") + "\\" + new_name + "." + file_path2);
 
                 string pathstr = "UpImg/" + new_name + "." + file_path2;
 

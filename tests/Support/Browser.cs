@@ -68,7 +68,7 @@ public class Browser
                     string type = (input.Type ?? "text").ToLowerInvariant();
                     if (type is "submit" or "image" or "button" or "file" or "reset") continue;
                     if ((type is "checkbox" or "radio") && !input.IsChecked) continue;
-                    values.Add(new(name, input.Value ?? (type is "checkbox" or "radio" ? "on" : "")));
+                    values.Add(new(name, string.IsNullOrEmpty(input.Value) && type is "checkbox" or "radio" ? "on" : input.Value ?? ""));
                     break;
                 case IHtmlSelectElement select:
                     var opt = select.Options.FirstOrDefault(o => o.IsSelected) ?? select.Options.FirstOrDefault();

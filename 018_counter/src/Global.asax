@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Src="~/Global.asax.cs" Inherits="counter.Global" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="false" Src="login.aspx.cs" Inherits="counter.login" %>

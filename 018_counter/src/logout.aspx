@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="false" Src="logout.aspx.cs" Inherits="counter.logout" %>

@@ -1,0 +1,7 @@
+<%@ Page Language="C#" AutoEventWireup="false" Src="sx_j_save.aspx.cs" Inherits="counter.tj_save" %>
+<html>
+<head><meta charset="utf-8" /><title>保存检索条件</title></head>
+<body>
+<%= save_search() %>
+</body>
+</html>

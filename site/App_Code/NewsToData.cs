@@ -25,7 +25,7 @@ public class NewsToData
             if (ds != null && ds.Tables["active"].Rows.Count == 0)
             {
                 //定义插入语句
-                strsql = "insert into addactive (title,date,addtime,info,sourse,content,type,sitetitle)values (@title,@date,@addtime,@info,@sourse,@content,@type,@sitetitle)";
+                strsql = "insert into news (title,date,addtime,info,sourse,content,type,sitetitle)values (@title,@date,@addtime,@info,@sourse,@content,@type,@sitetitle)";
                 SqlCommand com = new SqlCommand(strsql, mycon);
                 com.Parameters.AddWithValue("@title", (object)info.Title ?? string.Empty);
                 com.Parameters.AddWithValue("@date", (object)info.Date ?? string.Empty);
@@ -46,7 +46,7 @@ public class NewsToData
      {
          using (SqlConnection mycon = new SqlConnection(connstring))
          {
-             string strsql = "select * from NewsInfo order by addtime desc,date desc";//这里通过order by 语句实现降序
+             string strsql = "select * from news order by addtime desc,date desc";//这里通过order by 语句实现降序
              SqlCommand com = new SqlCommand(strsql, mycon);
              mycon.Open();
              SqlDataReader read = com.ExecuteReader();

@@ -10,7 +10,8 @@ public class CounterTests
 
     public CounterTests()
     {
-        if (Convert.ToInt64(Db.Scalar(Db.Counter, "select count(*) from information_schema.tables where table_name='counterinfo'")) == 0)
+        if (Db.Scalar(Db.Site, "select 1 from pg_database where datname='counter'") == null
+            || Convert.ToInt64(Db.Scalar(Db.Counter, "select count(*) from information_schema.tables where table_name='counterinfo'")) == 0)
             Setup(new Browser());
         Db.Exec(Db.Counter, "delete from counterview; delete from countcontent; delete from mysave; " +
             "update counterinfo set whatcan=4, mynameen='The Cool Site', mpagesize=15, adjtime=0");

@@ -142,14 +142,15 @@ public class AdminTests
         Assert.Matches(@"^UpImg/\d{14}\.png$", img);
         Assert.Equal(Png.Length, new HttpClient().GetByteArrayAsync(Browser.Site + "/admin/" + img).Result.Length);
 
-        b.Submit(uploaded, F("DropDownList1", sub.ToString(), "Textbox1", "N6 Story", "content1", "<p>Route 7 opens</p>", "Button1", "添加"));
+        var list = b.Submit(uploaded, F("DropDownList1", sub.ToString(), "Textbox1", "N6 Story", "content1", "<p>Route 7 opens</p>", "Button1", "添加"));
         int id = Id("news", "N6 Story");
+        Assert.Contains($"newsadd.aspx?id={id}&amp;pid={top}\">N6 Story<", list.Html);
         Assert.Equal(1L, Db.Scalar(Db.Site, "select count(*) from news where id=@p0 and type=@p1 and parent_id=@p2 and images=@p3 and content='<p>Route 7 opens</p>'", id, sub, top, img));
 
         var edit = b.Get($"/admin/newsadd.aspx?id={id}&pid={top}");
         Assert.Equal(sub.ToString(), edit.Doc.QuerySelector("#DropDownList1 option[selected]").GetAttribute("value"));
         Assert.Equal("<p>Route 7 opens</p>", edit.Doc.QuerySelector("#content1").TextContent);
-        b.Submit(edit, F("Textbox1", "N6 Story 2", "Button2", "修改"));
+        Assert.Contains("N6 Story 2", b.Submit(edit, F("Textbox1", "N6 Story 2", "Button2", "修改")).Html);
         Assert.Equal(1L, Db.Scalar(Db.Site, "select count(*) from news where id=@p0 and title='N6 Story 2' and type=@p1 and images=@p2", id, sub, img));
     }
 

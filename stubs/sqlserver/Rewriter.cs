@@ -272,6 +272,8 @@ static class Rewriter
                 else sb.Append('(').Append(Level(t, i + 1, e)).Append(')');
                 i = e; continue;
             }
+            // SQL Server sorts NULL lowest: first ascending, last descending
+            if (k.Kind == K.Word && !k.Quoted && (k.Is("asc") || k.Is("desc"))) { sb.Append(k.Text).Append(k.Is("asc") ? " nulls first" : " nulls last"); continue; }
             sb.Append(k.Text);
         }
         if (limit != null) { while (sb.Length > 0 && char.IsWhiteSpace(sb[^1])) sb.Length--; sb.Append(" limit ").Append(limit); }

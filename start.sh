@@ -21,10 +21,9 @@ if ! up 5432; then
 fi
 su postgres -c "psql -q -c \"alter user postgres password 'postgres'\"" >/dev/null
 
-# Stand-ins: SQL Server (TDS on 1433) and the web services (8090)
-dotnet build -v q -nologo "$ROOT/stubs/AspNetPager" >/dev/null
-for s in sqlserver web; do
-    [ -d "$ROOT/stubs/$s" ] && dotnet build -v q -nologo "$ROOT/stubs/$s" >/dev/null
+# Stand-ins: the pager (into site/bin), SQL Server (TDS on 1433) and the web services (8090)
+for s in AspNetPager sqlserver web; do
+    dotnet build -v q -nologo "$ROOT/stubs/$s" >/dev/null
 done
 if ! up 1433; then
     nohup dotnet "$ROOT"/stubs/sqlserver/bin/Debug/net10.0/SqlServerStandIn.dll >"$RUN/sqlserver.log" 2>&1 &
@@ -32,7 +31,7 @@ if ! up 1433; then
     wait_port 1433
 fi
 dotnet "$ROOT"/stubs/sqlserver/bin/Debug/net10.0/SqlServerStandIn.dll --init mokisdata "$ROOT/site/App_Data/schema.sql"
-if [ -d "$ROOT/stubs/web" ] && ! up 8090; then
+if ! up 8090; then
     nohup dotnet "$ROOT"/stubs/web/bin/Debug/net10.0/WebStandIn.dll >"$RUN/web.log" 2>&1 &
     echo $! >"$RUN/web.pid"
     wait_port 8090

@@ -1,3 +1,4 @@
+using static Tests.Browser;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -6,13 +7,6 @@ namespace Tests;
 /// <summary>The back office in site/admin, signed in with an account the test puts in the admin table.</summary>
 public class AdminTests
 {
-    static Dictionary<string, string> F(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
-
     static Browser SignIn()
     {
         Db.Exec(Db.Site, "delete from admin where username='tester6'");

@@ -1,3 +1,4 @@
+using static Tests.Browser;
 using Xunit;
 
 namespace Tests;
@@ -5,13 +6,6 @@ namespace Tests;
 /// <summary>Mobile pages, the two feedback forms with the captcha, and the user controls.</summary>
 public class MobileTests
 {
-    static Dictionary<string, string> F(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
-
     static void News(int id, string title, int type, string addtime = "2026-05-01")
         => Db.Exec(Db.Site, "insert into news (id, title, type, addtime, content) values (@p0, @p1, @p2, @p3, '')", id, title, type, addtime);
 

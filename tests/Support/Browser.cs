@@ -35,6 +35,14 @@ public class Browser
         if (host != null) client.DefaultRequestHeaders.Host = host;
     }
 
+    /// <summary>Form fields from name, value pairs: F("a", "1", "b", "2").</summary>
+    public static Dictionary<string, string> F(params string[] kv)
+    {
+        var d = new Dictionary<string, string>();
+        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+        return d;
+    }
+
     public string Cookie(string name) => Cookies.GetCookies(new Uri(Site))[name]?.Value;
 
     public WebPage Get(string path) => Send(new HttpRequestMessage(HttpMethod.Get, Resolve(null, path)));

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net;
 using System.Runtime.CompilerServices;
 using Xunit;
 
@@ -61,6 +62,11 @@ public class TemplateTests
         Assert.Contains("<a href=\"http://club.example\">Bus club</a>", p.Html);
         Assert.DoesNotContain("<include", p.Html);
         Assert.DoesNotContain("{", p.Html);
+
+        // a footer keyword link, percent-encoded by the browser, gives the same page
+        var keyword = new Browser("localhost").Get("/index.aspx?txt=" + Uri.EscapeDataString("公交线路"));
+        Assert.Equal(HttpStatusCode.OK, keyword.Status);
+        Assert.Contains("Route 12 detour", keyword.Html);
     }
 
     [Fact]

@@ -53,7 +53,7 @@ public class TemplateTests
         Assert.Contains("<a href=\"newsview4001_940002.html\">Route 12 detour</a>", p.Html);
         Assert.DoesNotContain("Timetable change", p.Html);
         // the two newest products, with the column's otherview in their links
-        Assert.Contains("<a href=\"productview_productview4002_940103.html\"><img src=\"UpImg/c.jpg\" alt=\"Coach C\">Coach C</a>", p.Html);
+        Assert.Contains("<a href=\"productview_productview4002_940103.html\"><img src=\"admin/UpImg/c.jpg\" alt=\"Coach C\">Coach C</a>", p.Html);
         Assert.Contains("Coach B", p.Html);
         Assert.DoesNotContain("Coach A", p.Html);
         // the first child's about text, tags removed, cut to length 20
@@ -82,12 +82,17 @@ public class TemplateTests
         Assert.Equal("Company news", page2.Text("h1"));
         Assert.Contains("#page2 { font-weight: bold }", page2.Html);
         Assert.Contains("#top4001 { font-weight: bold }", page2.Html);
-        Assert.Contains("<img src=\"UpImg/t.jpg\" alt=\"\"><a href=\"newsview4001_940001.html\">Timetable change</a> 2026-03-01<br>New times from June", page2.Html);
+        Assert.Contains("<img src=\"admin/UpImg/t.jpg\" alt=\"\"><a href=\"newsview4001_940001.html\">Timetable change</a> 2026-03-01<br>New times from June", page2.Html);
         Assert.DoesNotContain("Night buses", page2.Html);  // the last page is filled up from the one before
 
         var detail = b.Get("/newsview4001_940001.html");
-        Assert.Contains("<h1>Timetable change</h1><img src=\"UpImg/t.jpg\" alt=\"\"><p>Desk</p><p>New times from June</p>", detail.Html);
+        Assert.Contains("<h1>Timetable change</h1><img src=\"admin/UpImg/t.jpg\" alt=\"\"><p>Desk</p><p>New times from June</p>", detail.Html);
         Assert.StartsWith(",Timetable changeCompany news,", detail.Doc.Title);
+        // the picture address the page prints reaches the uploaded file
+        string upload = Path.Combine(Root(), "site/admin/UpImg/t.jpg");
+        File.WriteAllBytes(upload, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+        try { Assert.Equal(HttpStatusCode.OK, b.Get(detail.Doc.QuerySelector("h1 + img").GetAttribute("src")).Status); }
+        finally { File.Delete(upload); }
 
         var odd = b.Get("/news.aspx?sid=../x");
         Assert.Equal("news4011.html", A(odd, "#left4011 > a"));
@@ -110,7 +115,7 @@ public class TemplateTests
         Assert.Contains("href=\"product4002_2.html\">下一页</a>", page2.Html);
 
         var detail = b.Get("/productview_productview4002_940101.html");
-        Assert.Contains("<h1>Coach A</h1><img src=\"UpImg/a.jpg\" alt=\"\"><p>Seats 50</p><p>Coach A text</p>", detail.Html);
+        Assert.Contains("<h1>Coach A</h1><img src=\"admin/UpImg/a.jpg\" alt=\"\"><p>Seats 50</p><p>Coach A text</p>", detail.Html);
 
         var about = b.Get("/about4003.html");
         Assert.Equal("About us", about.Text("h1"));

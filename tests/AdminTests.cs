@@ -112,6 +112,12 @@ public class AdminTests
         var deleted = Click(b, page1, "L6 Child 02", "删除");
         Assert.Equal(0L, Db.Scalar(Db.Site, "select count(*) from webmenu where title='L6 Child 02'"));
         Assert.Contains("L6 Child 11", deleted.Html);
+
+        // deleting the only row of the last page shows the page before it
+        var last = Click(b, deleted, null, "2");
+        Assert.Contains("L6 Child 12", last.Html);
+        var emptied = Click(b, last, "L6 Child 12", "删除");
+        Assert.Contains("L6 Child 11", emptied.Html);
     }
 
     static WebPage Upload(Browser b, WebPage form, string name, byte[] data) =>

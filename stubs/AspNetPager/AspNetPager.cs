@@ -44,7 +44,15 @@ namespace Wuqi.Webdiyer
         public int RecordCount
         {
             get { object o = ViewState["RecordCount"]; return o == null ? 0 : (int)o; }
-            set { ViewState["RecordCount"] = value; }
+            set
+            {
+                ViewState["RecordCount"] = value;
+                // A pager never stands past its last page, e.g. after that page's only row is deleted.
+                if (CurrentPageIndex > PageCount)
+                {
+                    CurrentPageIndex = PageCount;
+                }
+            }
         }
 
         public string UrlRewritePattern

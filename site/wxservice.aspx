@@ -1,2 +1,1 @@
 <%@ Page Language="C#" Inherits="wxservice" %>
-<form id="form1" runat="server"></form>

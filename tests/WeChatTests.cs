@@ -25,9 +25,8 @@ public class WeChatTests
         string body = $"<xml><ToUserName><![CDATA[{Account}]]></ToUserName><FromUserName><![CDATA[{Me}]]></FromUserName>" +
             $"<CreateTime>1700000000</CreateTime><MsgType><![CDATA[{type}]]></MsgType>{fields}</xml>";
         string html = new Browser().PostRaw(path ?? Signed("1700000000", "97531"), body).Html;
-        int a = html.IndexOf("<xml>"), z = html.LastIndexOf("</xml>");
-        if (a < 0) return null;
-        var x = XElement.Parse(html.Substring(a, z + 6 - a));
+        if (!html.Contains("<xml>")) return null;
+        var x = XElement.Parse(html);  // the whole body is the reply, as a WeChat server reads it
         Assert.Equal(Me, (string)x.Element("ToUserName"));
         Assert.Equal(Account, (string)x.Element("FromUserName"));
         return x;

@@ -70,7 +70,7 @@ public class CounterTests
         Assert.Equal("30", F("vtoday"));
         Assert.Equal("80", F("vyesterday"));
         Assert.Equal(visits.Count(v => v.Item1.Year == Now.Year).ToString(), F("vthisyear"));
-        Assert.Equal(visits.Count(v => v.Item1.Month == Now.Month).ToString(), F("vthismonth"));
+        Assert.Equal(visits.Count(v => v.Item1.Year == Now.Year && v.Item1.Month == Now.Month).ToString(), F("vthismonth"));  // not last year's month
         double days = double.Parse(F("vdays"), CultureInfo.InvariantCulture);
         Assert.InRange(days, 10, 10.01);
         Assert.InRange(double.Parse(F("vdayavg"), CultureInfo.InvariantCulture), 500 / 10.01, 50);

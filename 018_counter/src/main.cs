@@ -105,7 +105,7 @@ namespace counter
 				dv1.Table.AcceptChanges();
 				intvthisyear = dv1.Count;
 				dv1.Dispose();
-				ds1=SQLConn.ExecuteSqlForDataSet("Select vmonth from CounterView where vmonth="+int.Parse(DateTime.Now.AddHours(int.Parse(dv[0].Row["adjtime"].ToString())).Month.ToString()));
+				ds1=SQLConn.ExecuteSqlForDataSet("Select vmonth from CounterView where vmonth="+int.Parse(DateTime.Now.AddHours(int.Parse(dv[0].Row["adjtime"].ToString())).Month.ToString())+" and vyear="+int.Parse(DateTime.Now.AddHours(int.Parse(dv[0].Row["adjtime"].ToString())).Year.ToString()));
 				dv1 = ds1.Tables[0].DefaultView;
 				dv1.Table.AcceptChanges();
 				intvthismonth = dv1.Count;

@@ -1,3 +1,4 @@
+using System.Net;
 using static Tests.Browser;
 using Xunit;
 
@@ -117,6 +118,24 @@ public class MobileTests
         fields["TBsafecode"] = code;
         Assert.Contains("感谢您的留言", b.Submit(form, fields).Html);
         Assert.Equal(1L, Db.Scalar(Db.Site, "select count(*) from message where username='M5 Desk' and company='M5 Desk Co' and mcontent='Cleaner stops'"));
+    }
+
+    [Fact]
+    public void FeedbackSearch_GoesToTheResultsPage_ListingNewsAndProductsWhoseTitleHoldsTheKeyword()
+    {
+        Db.Exec(Db.Site, "delete from news where id in (98000201, 98000202)");
+        Db.Exec(Db.Site, "insert into news (id, title, parent_id) values (98000201, 'M5 Night 夜班车 line', 12), (98000202, 'M5 Day line', 12)");
+        Db.Exec(Db.Site, "delete from product where id=950201");
+        Db.Exec(Db.Site, "insert into product (id, title, parent_id) values (950201, 'M5 夜班车 coach', 3)");
+        var b = new Browser();
+
+        var results = b.Submit(b.Get("/message.aspx"), F("key", "夜班车", "searh_btn.x", "1", "searh_btn.y", "1"));
+        Assert.Equal(HttpStatusCode.OK, results.Status);
+        Assert.EndsWith("/Search.aspx?txt=%e5%a4%9c%e7%8f%ad%e8%bd%a6", results.Url.AbsoluteUri, StringComparison.OrdinalIgnoreCase);
+        var links = results.Doc.QuerySelectorAll("a").Select(a => a.GetAttribute("href")).ToList();
+        Assert.Contains("newsview12_98000201.html", links);
+        Assert.Contains("productview3_950201.html", links);
+        Assert.DoesNotContain("newsview12_98000202.html", links);
     }
 
     [Fact]

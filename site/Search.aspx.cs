@@ -1,0 +1,46 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI;
+
+/// <summary>
+/// 搜索结果页：message.aspx 的搜索框转到这里，列出标题含关键字 txt 的新闻和产品
+/// </summary>
+public partial class _Search : System.Web.UI.Page
+{
+    protected string allTitle, allContent, allKeyword, txt;
+
+    protected void Page_Init(object sender, EventArgs e)
+    {
+        string sqlGet = "select * from basicinfo where id=1";
+        DataSet ds = DBClass.GetTableData(sqlGet, "sql");
+        allTitle = ds.Tables["sql"].Rows[0]["title"].ToString();
+        allContent = ds.Tables["sql"].Rows[0]["discription"].ToString();
+        allKeyword = ds.Tables["sql"].Rows[0]["keywords"].ToString();
+    }
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        EnableViewState = false;
+        txt = Request.QueryString["txt"] ?? "";
+
+        ReNews.DataSource = search("select id, parent_id, title, addtime from news where title like @txt order by id desc");
+        ReNews.DataBind();
+        ReProduct.DataSource = search("select id, parent_id, title from product where title like @txt order by id desc");
+        ReProduct.DataBind();
+    }
+
+    //关键字作为参数 @txt 传入
+    private DataTable search(string sql)
+    {
+        using (SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["connection"].ToString()))
+        {
+            SqlDataAdapter da = new SqlDataAdapter(sql, con);
+            da.SelectCommand.Parameters.AddWithValue("@txt", "%" + txt + "%");
+            DataTable dt = new DataTable();
+            da.Fill(dt);
+            return dt;
+        }
+    }
+}

@@ -37,7 +37,7 @@
     <p><%= ContentText %>：<asp:TextBox ID="TBcontent" runat="server" TextMode="MultiLine" /></p>
     <p>验证码：<asp:TextBox ID="TBsafecode" runat="server" /> <img src="checkcode.aspx" alt="验证码" /></p>
     <p><asp:ImageButton ID="ImageButton1" runat="server" AlternateText="提交" OnClick="ImageButton1_Click" />
-       <asp:ImageButton ID="ImageButton2" runat="server" AlternateText="重填" /></p>
+       <asp:ImageButton ID="ImageButton2" runat="server" AlternateText="重填" OnClientClick="this.form.reset();return false;" /></p>
     <uc:footer ID="footer" runat="server" />
     </form>
 </body>

@@ -106,6 +106,7 @@ public class MobileTests
 
         var form = b.Get("/message.aspx");
         Assert.Contains("<a href=\"newsview12_98000101.html\">M5 Desk news</a> <span>2026-05-05</span>", form.Html);
+        Assert.Equal("this.form.reset();return false;", form.Doc.QuerySelector("#ImageButton2").GetAttribute("onclick"));
         Assert.Equal("mabout.aspx?id=950401", form.Doc.QuerySelector("ul.left a").GetAttribute("href"));
         b.Get("/checkcode.aspx");
         string code = b.Cookie("CheckCode");

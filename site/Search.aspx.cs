@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI;
@@ -32,15 +31,8 @@ public partial class _Search : System.Web.UI.Page
     }
 
     //关键字作为参数 @txt 传入
-    private DataTable search(string sql)
+    private DataSet search(string sql)
     {
-        using (SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["connection"].ToString()))
-        {
-            SqlDataAdapter da = new SqlDataAdapter(sql, con);
-            da.SelectCommand.Parameters.AddWithValue("@txt", "%" + txt + "%");
-            DataTable dt = new DataTable();
-            da.Fill(dt);
-            return dt;
-        }
+        return DBClass.GetTableData(sql, "sql", new SqlParameter("@txt", "%" + txt + "%"));
     }
 }

@@ -22,12 +22,13 @@ public class DBClass
         return new MenuClass().type(list, pid);
     }
 
-    //执行查询，结果放在名为 tableName 的表中
-    public static DataSet GetTableData(string sql, string tableName)
+    //执行查询，结果放在名为 tableName 的表中；SQL 中的 @参数 由 parameters 给出
+    public static DataSet GetTableData(string sql, string tableName, params SqlParameter[] parameters)
     {
         using (SqlConnection con = new SqlConnection(connstring))
         {
             SqlDataAdapter da = new SqlDataAdapter(sql, con);
+            da.SelectCommand.Parameters.AddRange(parameters);
             DataSet ds = new DataSet();
             da.Fill(ds, tableName);
             return ds;

@@ -5,14 +5,14 @@ using System.IO;
 using System.Web;
 
 /// <summary>
-/// 验证码图片：生成随机验证码，写入 CheckCode Cookie（留言页拿它和输入的大写验证码比较），再画成图片输出
+/// 验证码图片：生成随机验证码，记在 Session["CheckCode"]（留言页拿它和输入的大写验证码比较，用过即作废），再画成图片输出
 /// </summary>
 public class _CheckCode : System.Web.UI.Page
 {
     protected void Page_Load(object sender, EventArgs e)
     {
         string code = CreateCode(4);
-        Response.Cookies.Add(new HttpCookie("CheckCode", code));
+        Session["CheckCode"] = code;
         DrawCode(code);
     }
 

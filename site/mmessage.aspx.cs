@@ -56,8 +56,9 @@ public class _mMessage : System.Web.UI.Page
     }
     protected void ImageButton1_Click(object sender, ImageClickEventArgs e)
     {
-        if (Request.Cookies["CheckCode"] != null && Request.Cookies["CheckCode"].Value == TBsafecode.Text.Trim().ToUpper())
+        if (Session["CheckCode"] != null && Session["CheckCode"].ToString() == TBsafecode.Text.Trim().ToUpper())
         {
+            Session.Remove("CheckCode");
             string sql = "insert into Message(Company,UserName,Mobile,Email,MContent,AddTime)values('" + TBcompany.Text.Replace("'", "''") + "','" + TBusername.Text.Replace("'", "''") + "','" + TBmobile.Text.Replace("'", "''") + "','" + this.TBemail.Text.ToString().Replace("'", "''") + "','" + TBcontent.Text.Replace("'", "''") + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
             if (DBClass.OperatorCommand(sql))
             {

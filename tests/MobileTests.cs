@@ -72,7 +72,7 @@ public class MobileTests
     }
 
     [Fact]
-    public void MobileFeedback_WrongCodeIsRefused_CookieCodeSavesTheMessage()
+    public void MobileFeedback_WrongCodeIsRefused_TheCodeInThePictureSavesTheMessageOnce()
     {
         Db.Exec(Db.Site, "delete from message where username like 'M5 %'");
         var b = new Browser();
@@ -80,9 +80,9 @@ public class MobileTests
         var form = b.Get("/mmessage.aspx");
         Assert.Contains("建议内容", form.Html);
         Assert.Equal("checkcode.aspx", form.Doc.QuerySelector("img[alt=验证码]").GetAttribute("src"));
-        b.Get("/checkcode.aspx");
-        string code = b.Cookie("CheckCode");
+        string code = Captcha.Read(b);
         Assert.Matches("^[0-9A-Z]{4}$", code);
+        Assert.Null(b.Cookie("CheckCode"));
 
         var fields = F("TBcompany", "M5 Co", "TBusername", "M5 Mobile", "TBmobile", "555", "TBemail", "m5@example.com",
             "TBcontent", "More buses", "TBsafecode", "x" + code, "ImageButton1.x", "3", "ImageButton1.y", "4");
@@ -92,10 +92,13 @@ public class MobileTests
         fields["TBsafecode"] = code.ToLower();
         Assert.Contains("感谢您的建议", b.Submit(form, fields).Html);
         Assert.Equal(1L, Db.Scalar(Db.Site, "select count(*) from message where username='M5 Mobile' and company='M5 Co' and mobile='555' and email='m5@example.com' and mcontent='More buses'"));
+        // the code is used up: the same form sent again is refused
+        Assert.Contains("验证码输入错误", b.Submit(form, fields).Html);
+        Assert.Equal(1L, Db.Scalar(Db.Site, "select count(*) from message where username='M5 Mobile'"));
     }
 
     [Fact]
-    public void FeedbackForm_ListsNewsAndArticles_WrongCodeIsRefused_CookieCodeSavesTheMessage()
+    public void FeedbackForm_ListsNewsAndArticles_WrongCodeIsRefused_TheCodeInThePictureSavesTheMessageOnce()
     {
         Db.Exec(Db.Site, "delete from message where username like 'M5 %'");
         Db.Exec(Db.Site, "delete from active where id=950401");
@@ -108,8 +111,7 @@ public class MobileTests
         Assert.Contains("<a href=\"newsview12_98000101.html\">M5 Desk news</a> <span>2026-05-05</span>", form.Html);
         Assert.Equal("this.form.reset();return false;", form.Doc.QuerySelector("#ImageButton2").GetAttribute("onclick"));
         Assert.Equal("mabout.aspx?id=950401", form.Doc.QuerySelector("ul.left a").GetAttribute("href"));
-        b.Get("/checkcode.aspx");
-        string code = b.Cookie("CheckCode");
+        string code = Captcha.Read(b);
 
         var fields = F("TBcompany", "M5 Desk Co", "TBusername", "M5 Desk", "TBcontent", "Cleaner stops", "TBsafecode", "ZZZZZ",
             "ImageButton1.x", "1", "ImageButton1.y", "1");
@@ -119,6 +121,8 @@ public class MobileTests
         fields["TBsafecode"] = code;
         Assert.Contains("感谢您的留言", b.Submit(form, fields).Html);
         Assert.Equal(1L, Db.Scalar(Db.Site, "select count(*) from message where username='M5 Desk' and company='M5 Desk Co' and mcontent='Cleaner stops'"));
+        Assert.Contains("验证码输入错误", b.Submit(form, fields).Html);
+        Assert.Equal(1L, Db.Scalar(Db.Site, "select count(*) from message where username='M5 Desk'"));
     }
 
     [Fact]

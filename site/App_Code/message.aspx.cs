@@ -84,9 +84,10 @@ public partial class _Message : System.Web.UI.Page
 
     protected void ImageButton1_Click(object sender, ImageClickEventArgs e)
     {
-        HttpCookie checkCode = Request.Cookies["CheckCode"];
-        if (checkCode != null && checkCode.Value == TBsafecode.Text.Trim().ToUpper())
+        object checkCode = Session["CheckCode"];
+        if (checkCode != null && checkCode.ToString() == TBsafecode.Text.Trim().ToUpper())
         {
+            Session.Remove("CheckCode");
             string TJsql = "insert into Message(Company,UserName,Mobile,Email,MContent,AddTime)values('" + SqlText(TBcompany.Text) + "','" + SqlText(TBusername.Text) + "','" + SqlText(TBmobile.Text) + "','" + SqlText(TBemail.Text.ToString()) + "','" + SqlText(TBcontent.Text) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
             if (DBClass.OperatorCommand(TJsql))
             {

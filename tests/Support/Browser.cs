@@ -47,6 +47,13 @@ public class Browser
 
     public WebPage Get(string path) => Send(new HttpRequestMessage(HttpMethod.Get, Resolve(null, path)));
 
+    /// <summary>The body of a GET as bytes (a picture).</summary>
+    public byte[] GetBytes(string path)
+    {
+        using var resp = client.Send(new HttpRequestMessage(HttpMethod.Get, Resolve(null, path)));
+        return resp.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+    }
+
     public WebPage PostRaw(string path, string body, string contentType = "text/xml")
     {
         var req = new HttpRequestMessage(HttpMethod.Post, Resolve(null, path));

@@ -42,7 +42,7 @@ public partial class _Index : System.Web.UI.Page
     public void htmlbind()
     {
         templatename = "template";
-        string url = HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority);
+        string url = System.Configuration.ConfigurationManager.AppSettings["SiteUrl"];
         string gy = url + "/" + templatename + "/default.html";
         htmlcontent = GetPage(gy);
         GetHtml gh = new GetHtml();

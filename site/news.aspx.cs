@@ -42,7 +42,7 @@ public partial class _News : System.Web.UI.Page
     public void htmlbind()
     {
         templatename = "template";
-        string bsurl = System.Web.HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority);
+        string bsurl = System.Configuration.ConfigurationManager.AppSettings["SiteUrl"];
         string url = bsurl + "/" + templatename + "/nlist.html";
         // A missing or empty sid, or one that fails the folder check, falls back to nlist.html.
         if (Request.QueryString["sid"] != null && Request.QueryString["sid"].ToString() != "")

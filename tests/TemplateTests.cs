@@ -67,6 +67,11 @@ public class TemplateTests
         var keyword = new Browser("localhost").Get("/index.aspx?txt=" + Uri.EscapeDataString("公交线路"));
         Assert.Equal(HttpStatusCode.OK, keyword.Status);
         Assert.Contains("Route 12 detour", keyword.Html);
+
+        // reached by the site's public name, the page still takes its template from the site itself
+        var named = new Browser("www.citybus.example").Get("/index.aspx");
+        Assert.Equal(HttpStatusCode.OK, named.Status);
+        Assert.Contains("Route 12 detour", named.Html);
     }
 
     [Fact]

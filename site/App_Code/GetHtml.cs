@@ -59,7 +59,7 @@ public class GetHtml
     {
         templatename = "template"; //模板文件夹名称
 
-        string urlyunshuHost=HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority);
+        string urlyunshuHost=System.Configuration.ConfigurationManager.AppSettings["SiteUrl"];
 
         string url = urlyunshuHost + "/" + name + "/" + pageurl;//远程模板链接
 

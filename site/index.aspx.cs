@@ -20,7 +20,7 @@ public partial class _Index : System.Web.UI.Page
     public static string allTitle;
     public static string allContent;
     public static string allKeyword;
-    public static string htmlcontent;
+    public string htmlcontent;
     public static string templatename;
     public static int aboutlength = 0;
     public static int newsid;

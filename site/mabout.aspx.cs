@@ -21,14 +21,13 @@ public class _mAbout : System.Web.UI.Page, System.Web.SessionState.IRequiresSess
     DBClass p = new DBClass();
 
     /// <summary>
-    /// These fields are static, so every request and user shares one copy, and each request
-    /// overwrites the values the last one set.
+    /// These fields hold the values of the request being served, for the markup to show.
     /// </summary>
-    public static string title;
-    public static string Ttitle;
-    public static string addtime;
-    public static string allTitle;
-    public static string allContent, allKeyword;
+    public string title;
+    public string Ttitle;
+    public string addtime;
+    public string allTitle;
+    public string allContent, allKeyword;
     protected void Page_Init(Object sender, EventArgs e)
     {
         string sql = "select * from basicinfo where id=1";

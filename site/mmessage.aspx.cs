@@ -26,8 +26,8 @@ public class _mMessage : System.Web.UI.Page
     public static string allTitle;
     public static string allContent;
     public static string allKeyword;
-    public static string MessageText;
-    public static string ContentText;
+    public string MessageText;
+    public string ContentText;
     protected void Page_Init(object sender, EventArgs e)
     {
 

@@ -11,20 +11,20 @@ public class _mNewsView : System.Web.UI.Page, System.Web.SessionState.IRequiresS
     protected Literal Literal1;
     protected Repeater RepeaterNlist;
 
-    public static string Ttitle;
-    public static string title;
+    public string Ttitle;
+    public string title;
     public static int timei = 5;
-    public static string addtime;
-    public static string allTitle;
-    public static string allContent;
-    public static string allKeyword;
-    public static string Bigname;
-    public static string theinfo;
+    public string addtime;
+    public string allTitle;
+    public string allContent;
+    public string allKeyword;
+    public string Bigname;
+    public string theinfo;
 
     DBClass p = new DBClass();
-    public static string newsviewimg;
+    public string newsviewimg;
 
-    public static string thecontent;
+    public string thecontent;
 
     protected void Page_Init(object sender, EventArgs e)
     {
@@ -66,7 +66,7 @@ public class _mNewsView : System.Web.UI.Page, System.Web.SessionState.IRequiresS
                 //直接访问该页的时候
                 string sql = "select*from news where id="+ Request.QueryString["id"].ToString() +"";
                 DataSet ds = DBClass.GetTableData(sql, "sql");
-                // When no news row matches, Literal1 and the static fields are left unchanged.
+                // When no news row matches, Literal1 and the news fields are left empty.
                 if (ds.Tables["sql"].Rows.Count > 0) //判断是否查到数据
                 {
                     title = ds.Tables["sql"].Rows[0]["title"].ToString();

@@ -20,7 +20,7 @@ public partial class _News : System.Web.UI.Page
     DBClass p = new DBClass();
     protected string selected = "";
     public static string title, Ttitle, addtime, allTitle, allContent, allKeyword,NewsType;
-    public static string templatename, topcontent, footcontent, htmlcontent, listcontent1, listcontent2, listcontent3, listcontent4;
+    public string templatename, topcontent, footcontent, htmlcontent, listcontent1, listcontent2, listcontent3, listcontent4;
     public static  int aboutlength;
     public static int newsid, newsnum;
     public static int timei = 5;

@@ -42,6 +42,12 @@ public class MobileTests
         Assert.Contains("<img src='admin/UpImg/n5.jpg'", p.Html);
         Assert.Contains("<p>Runs till 2 am <img src=\"x.jpg\" style='width:98%;margin-left:2%;'></p>", p.Html);
         Assert.Equal(8, Db.Scalar(Db.Site, "select pubCount from news where id=950201"));
+
+        // another visitor's link to a news item that is gone shows nothing of this one
+        Db.Exec(Db.Site, "delete from news where id=950202");
+        var gone = new Browser().Get("/mnewsview.aspx?id=950202");
+        Assert.DoesNotContain("2026-04-02", gone.Html);
+        Assert.DoesNotContain("n5.jpg", gone.Html);
     }
 
     [Fact]

@@ -28,7 +28,7 @@ public partial class _Message : System.Web.UI.Page
 
 
     }
-    public static string MessageText, ContentText;
+    public string MessageText, ContentText;
     protected void Page_Load(object sender, EventArgs e)
     {
 

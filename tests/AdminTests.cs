@@ -7,11 +7,11 @@ namespace Tests;
 /// <summary>The back office in site/admin, signed in with an account the test puts in the admin table.</summary>
 public class AdminTests
 {
-    static Browser SignIn()
+    static Browser SignIn(string host = null)
     {
         Db.Exec(Db.Site, "delete from admin where username='tester6'");
         Db.Exec(Db.Site, "insert into admin (username, password) values ('tester6', 'pw6')");
-        var b = new Browser();
+        var b = new Browser(host);
         b.Submit(b.Get("/admin/login.aspx"), F("username", "tester6", "password", "pw6", "Button1", "登录"));
         return b;
     }
@@ -239,6 +239,12 @@ public class AdminTests
         Assert.Equal(0, Db.Scalar(Db.Site, "select review from message where id=960006"));
 
         Assert.Contains("回复成功", b.Submit(detail, F("txtReview", "We will call you", "Button1", "回复")).Html);
+        Assert.Equal("We will call you", Db.Scalar(Db.Site, "select mreply from message where id=960005"));
+
+        // on the demo site a reply is refused and the page reloads its own address, quote and all
+        var demo = SignIn("sample-site.example");
+        var refused = demo.Submit(demo.Get("/admin/message.aspx?ids=960005&from=O'Neil"), F("txtReview", "Demo reply", "Button1", "回复"));
+        Assert.Contains("location.href='http://sample-site.example:8080/admin/message.aspx?ids=960005&from=O\\u0027Neil';", refused.Html);
         Assert.Equal("We will call you", Db.Scalar(Db.Site, "select mreply from message where id=960005"));
 
         Click(b, page1, "F6 User 04", "删除");

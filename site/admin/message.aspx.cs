@@ -92,7 +92,7 @@ public partial class melrivia_admin_messages : System.Web.UI.Page
         // made and the page reloads.
         if (Request.Url.ToString().IndexOf("sample-site.example") > 0)
         {
-            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + Request.Url.ToString() + "';</script>");
+            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + HttpUtility.JavaScriptStringEncode(Request.Url.ToString()) + "';</script>");
             return;
         }
         string sql = "delete from message where id=" + GridView1.DataKeys[e.RowIndex].Value;
@@ -129,7 +129,7 @@ public partial class melrivia_admin_messages : System.Web.UI.Page
     {
         if (Request.Url.ToString().IndexOf("sample-site.example") > 0)
         {
-            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + Request.Url.ToString() + "';</script>");
+            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + HttpUtility.JavaScriptStringEncode(Request.Url.ToString()) + "';</script>");
             return;
         }
         // An empty reply is rejected rather than clearing an existing one.

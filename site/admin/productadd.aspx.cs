@@ -80,7 +80,7 @@ public partial class admin_addbook : System.Web.UI.Page
         //如果网址包含演示站域名就停止保存.
         if (Request.Url.ToString().IndexOf("demo-site.example") > 0)
         {
-            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + Request.Url.ToString() + "';</script>");
+            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + HttpUtility.JavaScriptStringEncode(Request.Url.ToString()) + "';</script>");
             return;
         }
 
@@ -109,7 +109,7 @@ public partial class admin_addbook : System.Web.UI.Page
         //如果网址包含演示站域名就停止保存.
         if (Request.Url.ToString().IndexOf("demo-site.example") > 0)
         {
-            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + Request.Url.ToString() + "';</script>");
+            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + HttpUtility.JavaScriptStringEncode(Request.Url.ToString()) + "';</script>");
             return;
         }
         int check1 = 0;
@@ -148,7 +148,7 @@ public partial class admin_addbook : System.Web.UI.Page
         //如果网址包含演示站域名就停止保存.
         if (Request.Url.ToString().IndexOf("demo-site.example") > 0)
         {
-            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + Request.Url.ToString() + "';</script>");
+            Response.Write("<script>alert('网站样例，不可以修改数据。');location.href='" + HttpUtility.JavaScriptStringEncode(Request.Url.ToString()) + "';</script>");
             return;
         }
 

@@ -219,6 +219,8 @@ public class CounterTests
         Assert.Contains("10.0.1.15", drop.Html);
 
         Assert.Contains("没有符合条件的记录", Post(b, "/counter/tj_all.aspx", ("wherestr", "where vip='10.9.9.9'")).Html);
+        // The condition may name only the fields the search writes; its values go to the SQL as parameters.
+        Assert.Null(Post(b, "/counter/tj_all.aspx", ("wherestr", "where vwidth=1024")).Doc.QuerySelector("#show_all"));
     }
 
     [Fact]

@@ -21,6 +21,7 @@ namespace counter
 		protected int intpagecount;
 		protected System.Web.UI.WebControls.DropDownList pagegoto;
 		protected int intcurrentpage;
+		public System.Data.SqlClient.SqlParameter[] whereps;
 
 		private void Page_Load(object sender , System.EventArgs e)
 		{
@@ -28,7 +29,7 @@ namespace counter
                 strwherestr = Request.Form["wherestr"].ToString();
 			else
 				strwherestr = "";
-			strSql = "select * from CounterView " + strwherestr 
+			strSql = "select * from CounterView " + SQLConn.WhereSql(strwherestr, out whereps) 
 				+ " order by id";
 
 			DataSet dsconfig = new DataSet();
@@ -45,7 +46,7 @@ namespace counter
 			if (!this.Page.IsPostBack)
 			{
 				DataSet dscounter = new DataSet();
-     			dscounter = SQLConn.ExecuteSqlForDataSet(strSql);
+     			dscounter = SQLConn.ExecuteSqlForDataSet(strSql, whereps);
 				dv1 = dscounter.Tables[0].DefaultView;
 				dv1.Table.AcceptChanges();
 
@@ -89,7 +90,7 @@ namespace counter
 			DataSet dscounter = new DataSet();
      		dscounter=SQLConn.ExecuteSqlForDataSetPageing(
 				strSql,int.Parse(ViewState["statrindex"].ToString()),
-				show_all.PageSize,"CounterView");
+				show_all.PageSize,"CounterView",whereps);
 
             dv1 = dscounter.Tables[0].DefaultView;
 			dv1.Table.AcceptChanges();

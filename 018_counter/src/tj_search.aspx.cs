@@ -201,12 +201,13 @@ namespace counter
 
 			//开始 组查询语句
 			string statsql;
-			statsql = "select " + thewhich + ",count(id) as theval from CounterView " + wherestr + " group by " + thewhich + " order by "+ thewhich + "";
+			System.Data.SqlClient.SqlParameter[] ps;
+			statsql = "select " + thewhich + ",count(id) as theval from CounterView " + SQLConn.WhereSql(wherestr, out ps) + " group by " + thewhich + " order by "+ thewhich + "";
 
 			//开始 执行查询语句 赋值到 myview 并取出值到数组 vali 同时比较大小
 			DataSet myall = new DataSet();
 			DataView myview = new DataView();
-			myall = SQLConn.ExecuteSqlForDataSet(statsql);
+			myall = SQLConn.ExecuteSqlForDataSet(statsql, ps);
 			myview = myall.Tables[0].DefaultView;
 			myview.Table.AcceptChanges();
 			int statval =0;
@@ -319,11 +320,12 @@ namespace counter
 		{
 			//开始 组查询语句
 			string statsql;
-			statsql = "select " + thewhich + ",count(id) as theval from CounterView " + wherestr + " group by " + thewhich + " order by count(id) DESC";
+			System.Data.SqlClient.SqlParameter[] ps;
+			statsql = "select " + thewhich + ",count(id) as theval from CounterView " + SQLConn.WhereSql(wherestr, out ps) + " group by " + thewhich + " order by count(id) DESC";
 			//开始 执行查询语句 赋值到 myview 并取出值到数组 vali 同时比较大小
 			DataSet myall = new DataSet();
 			DataView myview = new DataView();
-			myall = SQLConn.ExecuteSqlForDataSet(statsql);
+			myall = SQLConn.ExecuteSqlForDataSet(statsql, ps);
 			myview = myall.Tables[0].DefaultView;
 			myview.Table.AcceptChanges();
 			int statval =0;

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 
 namespace counter
 {
@@ -12,12 +13,13 @@ namespace counter
 	{
 		private static string connstring = ConfigurationManager.ConnectionStrings["connection"].ToString();
 
-		//执行查询，返回结果集
-		public static DataSet ExecuteSqlForDataSet(string sql)
+		//执行查询，返回结果集；SQL 中的 @参数 由 ps 给出
+		public static DataSet ExecuteSqlForDataSet(string sql, params SqlParameter[] ps)
 		{
 			using (SqlConnection con = new SqlConnection(connstring))
 			{
 				SqlDataAdapter da = new SqlDataAdapter(sql, con);
+				foreach (SqlParameter p in ps) da.SelectCommand.Parameters.AddWithValue(p.ParameterName, p.Value);
 				DataSet ds = new DataSet();
 				da.Fill(ds);
 				return ds;
@@ -35,16 +37,33 @@ namespace counter
 			}
 		}
 
-		//从第 startIndex 行起取 pageSize 行，放在名为 tableName 的表中
-		public static DataSet ExecuteSqlForDataSetPageing(string sql, int startIndex, int pageSize, string tableName)
+		//从第 startIndex 行起取 pageSize 行，放在名为 tableName 的表中；SQL 中的 @参数 由 ps 给出
+		public static DataSet ExecuteSqlForDataSetPageing(string sql, int startIndex, int pageSize, string tableName, params SqlParameter[] ps)
 		{
 			using (SqlConnection con = new SqlConnection(connstring))
 			{
 				SqlDataAdapter da = new SqlDataAdapter(sql, con);
+				foreach (SqlParameter p in ps) da.SelectCommand.Parameters.AddWithValue(p.ParameterName, p.Value);
 				DataSet ds = new DataSet();
 				da.Fill(ds, startIndex, pageSize, tableName);
 				return ds;
 			}
+		}
+
+		//检索条件（自定义统计写的 where 子句）中 '...' 里的值换成参数 @w0、@w1……，放在 ps 中；
+		//其余部分只许是检索条件的字段名、比较符、like、and、or 和括号
+		public static string WhereSql(string wherestr, out SqlParameter[] ps)
+		{
+			MatchCollection mc = Regex.Matches(wherestr, "'((?:[^']|'')*)'");
+			ps = new SqlParameter[mc.Count];
+			for (int i = mc.Count - 1; i >= 0; i--)
+			{
+				ps[i] = new SqlParameter("@w" + i, mc[i].Groups[1].Value.Replace("''", "'"));
+				wherestr = wherestr.Substring(0, mc[i].Index) + "@w" + i + wherestr.Substring(mc[i].Index + mc[i].Length);
+			}
+			if (!Regex.IsMatch(wherestr, @"^\s*(where(\s|[()]|[<>]?=|vtime|vip|vwheref?|vOS|vsoft|vcome|vpage|like|and|or|@w\d+)*)?$", RegexOptions.IgnoreCase))
+				throw new ArgumentException("检索条件不合乎要求：" + wherestr);
+			return wherestr;
 		}
 	}
 }

@@ -175,6 +175,11 @@ public class AdminTests
         Assert.Equal("P6 Coach", edit.Doc.QuerySelector("#title").GetAttribute("value"));
         Assert.Contains("修改成功", b.Submit(edit, F("title", "P6 Coach 2", "CheckBox1", "on", "Button2", "修改")).Html);
         Assert.Equal(1L, Db.Scalar(Db.Site, "select count(*) from product where id=@p0 and front=1 and title='P6 Coach 2'", id));
+
+        // an edit address whose id is not a number says so, and offers no save that would blank a product
+        var bad = b.Get($"/admin/productadd.aspx?id={id}x&pid={top}");
+        Assert.Contains("读取失败", bad.Html);
+        Assert.Null(bad.Doc.QuerySelector("#Button2"));
     }
 
     [Fact]

@@ -73,6 +73,9 @@ public partial class admin_addbook : System.Web.UI.Page
         }
         catch (Exception)
         {
+            //读不出要编辑的产品时提示，并收起修改按钮，免得用空白内容覆盖原记录
+            Button2.Visible = false;
+            Response.Write("<script>alert('读取失败！')</script>");
         }
     }
     protected void Button1_Click(object sender, EventArgs e)

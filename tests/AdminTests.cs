@@ -205,6 +205,9 @@ public class AdminTests
         var byKeyword = b.Submit(page1, F("TextBox1", "bus 0", "Button1", "搜索"));
         Assert.Contains("U6 Bus 09", byKeyword.Html);
         Assert.DoesNotContain("U6 Bus 10", byKeyword.Html);
+        var searchPage2 = Click(b, b.Submit(page1, F("TextBox1", "bus", "Button1", "搜索")), null, "2");
+        Assert.Contains("U6 Bus 11", searchPage2.Html);
+        Assert.DoesNotContain("U6 Coach", searchPage2.Html);
         var byColumn = b.Submit(page1, F("DropDownList1", child.ToString(), "Button1", "搜索"));
         Assert.Contains("U6 Coach A", byColumn.Html);
         Assert.Contains("U6 Coach B", byColumn.Html);

@@ -52,7 +52,8 @@ public partial class admin_productuse : System.Web.UI.Page
     protected void AspNetPager1_PageChanging(object src, PageChangingEventArgs e)
     {
         AspNetPager1.CurrentPageIndex = e.NewPageIndex;
-        selectbook();
+        // resch keeps a keyword or column search across pages, else lists the section
+        resch();
     }
     public void selectbook()
     {

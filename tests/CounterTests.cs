@@ -247,6 +247,13 @@ public class CounterTests
         var bad = b.Submit(b.Get("/counter/tj_search.aspx"), new Dictionary<string, string>
             { ["onyear"] = "2026", ["onmonth"] = "2", ["onday"] = "31", ["outtype$0"] = "小时", ["searchsub"] = "开始统计" });
         Assert.Contains("日期填写不合乎要求", bad.Text("#error"));
+
+        Visit(Now, "10.0.0.3", "http://search.example/?q=\"it's\"");
+        var quoted = b.Submit(b.Get("/counter/tj_search.aspx"), new Dictionary<string, string>
+            { ["vcome"] = "\"it's\"", ["outtype$11"] = "详细", ["searchsub"] = "开始统计" });
+        var one = b.Submit(quoted);
+        Assert.Equal(1, one.Doc.QuerySelectorAll("#show_all tr").Length - 1);
+        Assert.Contains("10.0.0.3 ", one.Html);
     }
 
     [Fact]

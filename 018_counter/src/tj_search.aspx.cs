@@ -110,7 +110,7 @@ namespace counter
 					{
 						string goto_to;
 						goto_to = "<html><body><Form name='goto_showall' action='tj_all.aspx' method='post'>";
-						goto_to = goto_to + "<input name='wherestr' type='hidden' value=\"" + strwherestr + "\"></Form>";
+						goto_to = goto_to + "<input name='wherestr' type='hidden' value=\"" + HttpUtility.HtmlEncode(strwherestr) + "\"></Form>";
 						goto_to = goto_to + "<script>goto_showall.submit()</script>";
 						goto_to = goto_to + "</body></html>";
 						Response.Write(goto_to);

@@ -16,7 +16,7 @@ public class uc_left : System.Web.UI.UserControl
     protected void RepeaterTP2_DataBinding(object sender, RepeaterItemEventArgs e)
     {
         SqlConnection conn = new SqlConnection();
-        conn.ConnectionString = "server=.;database=mokisdata;uid=sa;pwd=YOUR_PASSWORD";
+        conn.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connection"].ToString();
 
         // Both lookups assume the item template holds these controls; a missing one yields null
         // and throws below.

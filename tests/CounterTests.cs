@@ -44,7 +44,11 @@ public class CounterTests
     [Fact]
     public void DataSetupMakesTheTablesAndStopsAtTheIpImport()
     {
-        var p = Setup(new Browser());
+        Db.Exec(Db.Counter, "insert into mysave (name,content,wherestr,outtype) values ('保留','','','日')");
+        Assert.Contains("help.aspx?id=004", new Browser().Submit(Master().Get("/counter/data_setup.aspx")).Url.ToString());
+        Assert.Equal(1L, Db.Scalar(Db.Counter, "select count(*) from mysave"));  // a visitor cannot remake the tables
+
+        var p = Setup(Master());
         Assert.Contains("NotImplementedException", p.Html);
         foreach (var t in new[] { "countcontent", "counterview", "counterinfo", "mysave", "ip" })
             Assert.Equal(1L, Db.Scalar(Db.Counter, "select count(*) from information_schema.tables where table_name=@p0", t));

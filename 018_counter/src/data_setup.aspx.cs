@@ -19,6 +19,13 @@ namespace counter
 			myds1 = new DataSet();
 			dv1 = new DataView();
 
+			// 数据表已经建立时，只有管理员可以重新建立
+			bool tablesmade = true;
+			try { counter.SQLConn.ExecuteSqlForDataSet("select * from CounterInfo"); }
+			catch (System.Data.SqlClient.SqlException) { tablesmade = false; }
+			if (tablesmade && (Session["master"]==null || Session["master"].ToString()!="master"))
+				Response.Redirect("help.aspx?id=004&error=只有管理员才可以重新建立数据表。");
+
 			if (this.Page.IsPostBack)
 			{
 				startsetup.Visible = false;

@@ -130,11 +130,11 @@ public class WeChatTests
         foreach (var k in keys)
             Assert.Equal(new[] { k.title, k.id == 6 ? new string('长', 115) + "..." : $"第{k.id}篇 article", k.pic, Home + k.url }, Item(Click(k.key)));
 
-        // newinfo: the six newest news with images, shown from the second to the fifth
+        // newinfo: the five newest news with images, newest first
         var news = Click("newinfo");
-        Assert.Equal("4", (string)news.Element("ArticleCount"));
-        Assert.Equal(new[] { "新闻5", "正文5", Home + "/admin/UpImg/n5.jpg", Home + "/mnewsview_3_97000005.html" }, Item(news));
-        Assert.Equal("新闻2", Item(news, 3)[0]);
+        Assert.Equal("5", (string)news.Element("ArticleCount"));
+        Assert.Equal(new[] { "新闻6", "正文6", Home + "/admin/UpImg/n6.jpg", Home + "/mnewsview_3_97000006.html" }, Item(news));
+        Assert.Equal("新闻2", Item(news, 4)[0]);
 
         var sub = Send("event", "<Event><![CDATA[subscribe]]></Event><EventKey><![CDATA[]]></EventKey>");
         Assert.Equal(new[] { "你好，乘客 97", "欢迎乘坐示例客运 97", pic, Home + "/mabout.html" }, Item(sub));

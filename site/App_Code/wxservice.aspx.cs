@@ -762,7 +762,7 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
                     {
                         n7 = ds.Tables[0].Rows.Count;
                     }
-                        for (int i = 1; i < n7; i++)
+                        for (int i = 0; i < n7; i++)
                     {
                         news n = new news();
                         string htmlStr = GetNewContent(ds.Tables[0].Rows[i]["content"].ToString());

@@ -194,6 +194,12 @@ public class CounterTests
         Assert.Contains("1024，访问3次，75%", soft.Html);
         Assert.Equal("3", soft.Text("#lbhigh1"));
         Assert.Equal("2.3", soft.Text("#lbhigh2"));
+
+        const string marked = "http://search.example/?q=<b>bus</b>&from='x'";
+        Visit(Now, "10.0.0.3", marked);
+        var come = b.Get("/counter/tj_come.aspx").Doc;
+        Assert.Null(come.QuerySelector("b"));
+        Assert.Equal(marked, come.QuerySelector("a[title^='http://search.example/?q=']").GetAttribute("href"));
     }
 
     [Fact]
@@ -225,6 +231,14 @@ public class CounterTests
         Assert.Contains("没有符合条件的记录", Post(b, "/counter/tj_all.aspx", ("wherestr", "where vip='10.9.9.9'")).Html);
         // The condition may name only the fields the search writes; its values go to the SQL as parameters.
         Assert.Null(Post(b, "/counter/tj_all.aspx", ("wherestr", "where vwidth=1024")).Doc.QuerySelector("#show_all"));
+
+        Visit(Now, "10.0.2.1", "http://search.example/?q=<b>bus</b>&from='x'", "/news.aspx?t='<b>'", os: "Win<b>XP</b>");
+        var marked = Post(b, "/counter/tj_all.aspx", ("wherestr", "where vip='10.0.2.1'")).Doc;
+        Assert.Null(marked.QuerySelector("#show_all b"));
+        var cells = marked.QuerySelectorAll("#show_all tr")[1].Children;
+        Assert.Equal("/news.aspx?t='<b>'", cells[0].QuerySelector("a").GetAttribute("title"));
+        Assert.Equal("Win<b>XP</b>", cells[2].TextContent);
+        Assert.Equal("http://search.example/?q=<b>bus</b>&from='x'", cells[5].QuerySelector("a").GetAttribute("href"));
     }
 
     [Fact]
@@ -258,6 +272,10 @@ public class CounterTests
         var one = b.Submit(quoted);
         Assert.Equal(1, one.Doc.QuerySelectorAll("#show_all tr").Length - 1);
         Assert.Contains("10.0.0.3 ", one.Html);
+        var come = b.Submit(b.Get("/counter/tj_search.aspx"), new Dictionary<string, string>
+            { ["vip"] = "10.0.0.3", ["outtype$5"] = "来路", ["searchsub"] = "开始统计" }).Doc.QuerySelector("a[target='_blank']");
+        Assert.Equal("http://search.example/?q=\"it's\"", come.GetAttribute("href"));
+        Assert.StartsWith("http://search.example/?q=\"it's\" ，访问1次", come.GetAttribute("title"));
     }
 
     [Fact]

@@ -115,21 +115,44 @@ namespace counter
 				thedate += thetime.Hour.ToString() + ":";
 				if (int.Parse(thetime.Minute.ToString()) < 10) thedate =thedate + "0";
 				thedate += thetime.Minute.ToString();
-				e.Item.Cells[0].Text="<a title='" + e.Item.Cells[6].Text + "'>" + thedate;
+				e.Item.Cells[0].Text="<a title='" + HtmlText(e.Item.Cells[6].Text) + "'>" + thedate;
 				e.Item.Cells[0].Text +="</a>";
-				e.Item.Cells[1].Text="<a title='" + e.Item.Cells[7].Text  + " " + e.Item.Cells[1].Text + "·" 
-					 + e.Item.Cells[8].Text + "'>" + e.Item.Cells[1].Text + "</a>";
+				e.Item.Cells[1].Text="<a title='" + HtmlText(e.Item.Cells[7].Text)  + " " + HtmlText(e.Item.Cells[1].Text) + "·" 
+					 + HtmlText(e.Item.Cells[8].Text) + "'>" + HtmlText(e.Item.Cells[1].Text) + "</a>";
+				e.Item.Cells[2].Text=HtmlText(e.Item.Cells[2].Text);
+				e.Item.Cells[3].Text=HtmlText(e.Item.Cells[3].Text);
 				if (e.Item.Cells[5].Text.Length > 20)
 				{
-					e.Item.Cells[5].Text="<a title='" + e.Item.Cells[5].Text + "' href='" + e.Item.Cells[5].Text 
-						 + "'>" + e.Item.Cells[5].Text.ToString().Substring(0,20) + "...</a>";
+					e.Item.Cells[5].Text="<a title='" + HtmlText(e.Item.Cells[5].Text) + "' href='" + HrefText(e.Item.Cells[5].Text) 
+						 + "'>" + HtmlText(e.Item.Cells[5].Text.ToString().Substring(0,20)) + "...</a>";
 				}
 				else
 				{
-					e.Item.Cells[5].Text="<a  href='" + e.Item.Cells[5].Text + "'>" 
-						 + e.Item.Cells[5].Text.ToString() + "</a>";
+					e.Item.Cells[5].Text="<a  href='" + HrefText(e.Item.Cells[5].Text) + "'>" 
+						 + HtmlText(e.Item.Cells[5].Text.ToString()) + "</a>";
 				}
 			}
+		}
+	
+		/// <summary>
+		/// 格中是记录的原文（空值为 &amp;nbsp;），编码后写进网页
+		/// </summary>
+		private static string HtmlText(string text)
+		{
+			return text=="&nbsp;" ? text : HttpUtility.HtmlEncode(text);
+		}
+
+		/// <summary>
+		/// 记录里的地址作链接：http、https 和不带协议的地址编码后照用，其他协议的（如 javascript:）给 "#"
+		/// </summary>
+		private static string HrefText(string url)
+		{
+			int colon = url.IndexOf(':');
+			int slash = url.IndexOf('/');
+			string lower = url.ToLower();
+			if (colon >= 0 && (slash < 0 || colon < slash) && !lower.StartsWith("http:") && !lower.StartsWith("https:"))
+				return "#";
+			return HtmlText(url);
 		}
 	
 		public void FirstPage_Click(object sender, System.EventArgs e)

@@ -67,16 +67,16 @@ namespace counter
 					thecome_show = thecome.Substring(0, 33) + "...";				
 
 				show_String = show_String+"<tr><td width='220' align=right><a href='" 
-					+thecome+"' target='_blank' title='"
-					+thecome+"，访问"+ theall +"次，";
+					+HrefText(thecome)+"' target='_blank' title='"
+					+HttpUtility.HtmlEncode(thecome)+"，访问"+ theall +"次，";
 				int click_counter = int.Parse(theall.ToString())*1000/sum/10;
-				show_String = show_String+ click_counter + "%'>"+thecome_show+
+				show_String = show_String+ click_counter + "%'>"+HttpUtility.HtmlEncode(thecome_show)+
 					"</a>&nbsp;</td>";
 				show_String = show_String + "<td width='230' background='images/tu_back_2.gif' align=left>";
 
 				show_String = show_String + "<img style='BORDER-left: #000000 1px solid;' src='images/tu.gif'";
 
-				show_String = show_String + " width='"+ (int)(float.Parse(theall.ToString())/high*183) + "' height='9' alt='"+thecome
+				show_String = show_String + " width='"+ (int)(float.Parse(theall.ToString())/high*183) + "' height='9' alt='"+HttpUtility.HtmlEncode(thecome)
 					+"，访问"+ theall +"次，"+click_counter+	"%'> "+theall+"</td></tr>";
 
 				i = i+1;
@@ -87,6 +87,19 @@ namespace counter
 			}
 			dvcounter.Dispose();
 			return show_String;
+		}
+
+		/// <summary>
+		/// 记录里的地址作链接：http、https 和不带协议的地址编码后照用，其他协议的（如 javascript:）给 "#"
+		/// </summary>
+		private static string HrefText(string url)
+		{
+			int colon = url.IndexOf(':');
+			int slash = url.IndexOf('/');
+			string lower = url.ToLower();
+			if (colon >= 0 && (slash < 0 || colon < slash) && !lower.StartsWith("http:") && !lower.StartsWith("https:"))
+				return "#";
+			return HttpUtility.HtmlEncode(url);
 		}
 
 		#region Web 窗体设计器生成的代码

@@ -405,15 +405,28 @@ namespace counter
 			for (int ii=0;ii<tuhow;ii++)
 			{
 				tableup = tableup + "<tr><td width='220' align=right><a ";
-				if(linkflag) tableup = tableup + "href='" + alta[ii] + "' target='_blank' ";
-				tableup = tableup + " title='" + alta[ii] + " ，访问" + val[ii] + "次，" + theper[ii] +  "%'>" + alt[ii] + "</a>&nbsp;</td>";
+				if(linkflag) tableup = tableup + "href='" + HrefText(alta[ii]) + "' target='_blank' ";
+				tableup = tableup + " title='" + HttpUtility.HtmlEncode(alta[ii]) + " ，访问" + val[ii] + "次，" + theper[ii] +  "%'>" + HttpUtility.HtmlEncode(alt[ii]) + "</a>&nbsp;</td>";
 				tableup = tableup + "<td width='230' background='images/tu_back_2.gif' align=left>";
-				tableup = tableup + "<img style='BORDER-left: #000000 1px solid;' src='images/tu.gif' width='" + (int)(float.Parse(val[ii].ToString())/themax*183) + "' height='9' alt='" + alta[ii] + " ，访问" + val[ii] + "次，" + theper[ii] +  "%'> " + val[ii] + "</td></tr>";
+				tableup = tableup + "<img style='BORDER-left: #000000 1px solid;' src='images/tu.gif' width='" + (int)(float.Parse(val[ii].ToString())/themax*183) + "' height='9' alt='" + HttpUtility.HtmlEncode(alta[ii]) + " ，访问" + val[ii] + "次，" + theper[ii] +  "%'> " + val[ii] + "</td></tr>";
 			}
 			string tabledown = "<tr height='10'><td width='220'></td><td width='230'><img src='images/tu_back_down.gif'></td></tr><tr height='5'><td></td></tr></table></td>";
 			tabledown = tabledown + "<td width='1' class='backs'><img src='images/touming.gif' width='1' height='1'></td></tr><tr><td colspan='4'><img src='images/photodown.gif'></td></tr></table><br>";
 
 			return tableup + tabledown;				
+		}
+
+		/// <summary>
+		/// 记录里的地址作链接：http、https 和不带协议的地址编码后照用，其他协议的（如 javascript:）给 "#"
+		/// </summary>
+		private static string HrefText(string url)
+		{
+			int colon = url.IndexOf(':');
+			int slash = url.IndexOf('/');
+			string lower = url.ToLower();
+			if (colon >= 0 && (slash < 0 || colon < slash) && !lower.StartsWith("http:") && !lower.StartsWith("https:"))
+				return "#";
+			return HttpUtility.HtmlEncode(url);
 		}
 
 		/// <summary>

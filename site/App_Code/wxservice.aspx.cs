@@ -174,7 +174,7 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
         str += "}\n";
       
         string dataStr = GetData(System.Configuration.ConfigurationManager.AppSettings["WxApi"] + "token?grant_type=client_credential&appid=" + wxId + "&secret=" + wxSecret);
-        dataStr = dataStr.Substring(17, dataStr.Length - 37);
+        dataStr = Regex.Match(dataStr, "\"access_token\":\"([^\"]*)\"").Groups[1].Value;
         acc_token = dataStr;
         GetPage(System.Configuration.ConfigurationManager.AppSettings["WxApi"] + "menu/create?access_token=" + dataStr + "", str);
 

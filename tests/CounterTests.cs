@@ -301,6 +301,15 @@ public class CounterTests
         Assert.Contains("∷∷∷ 24小时统计 ∷∷∷", shown.Html);
         Assert.Contains("'" + Now.Hour + "时，访问1次，100%", shown.Html);
         Assert.Contains("javascript:dodel(", b.Get("/counter/tj_search.aspx").Html);
+
+        const string quoted = "where (vcome like '%\"x\"%')";
+        Post(b, "/counter/tj_save.aspx", ("wherename", "引号"), ("content", ""), ("wherestr", quoted), ("outtype", "来路"), ("overwrite", "0"));
+        Db.Exec(Db.Counter, "insert into mysave (name,content,wherestr,outtype) values ('<b>夜间</b>','<b>说明</b>','','小时')");
+        var saved = b.Get("/counter/tj_search.aspx").Doc;
+        Assert.Contains(saved.QuerySelectorAll("input[name='wherestr']"), i => i.GetAttribute("value") == quoted);
+        Assert.Null(saved.QuerySelector("b"));
+        Assert.Contains(saved.QuerySelectorAll("font.fonts"), f => f.TextContent == "<b>夜间</b>");
+        Assert.Contains(saved.QuerySelectorAll("input[name='content']"), i => i.GetAttribute("value") == "<b>说明</b>");
     }
 
     [Fact]
@@ -316,5 +325,10 @@ public class CounterTests
         Assert.NotNull(done.Doc.QuerySelector("#delok"));
         Assert.Equal(0L, Db.Scalar(Db.Counter, "select count(*) from mysave where id=@p0", id));
         Assert.Contains("您要删除的记录并不存在", Post(b, "/counter/tj_del.aspx", ("delid", id.ToString())).Text("#error"));
+
+        long marked = Convert.ToInt64(Db.Scalar(Db.Counter, "insert into mysave (name,content,wherestr,outtype) values ('<b>甲</b>','<b>乙</b>','','日') returning id"));
+        var m = Post(b, "/counter/tj_del.aspx", ("delid", marked.ToString()));
+        Assert.Equal("<b>甲</b>", m.Text("#delname"));
+        Assert.Equal("<b>乙</b>", m.Text("#delcontent"));
     }
 }

@@ -55,13 +55,13 @@ namespace counter
 				delok.Visible = false;
 				if(dv1.Count>0)
 				{
-					delname.Text = dv1[0].Row["name"].ToString();
-					delcontent.Text = dv1[0].Row["content"].ToString();
+					delname.Text = HttpUtility.HtmlEncode(dv1[0].Row["name"].ToString());
+					delcontent.Text = HttpUtility.HtmlEncode(dv1[0].Row["content"].ToString());
 					if (dv1[0].Row["wherestr"].ToString()=="")
 						delwherestr.Text = "没有检索条件";
 					else
-						delwherestr.Text = dv1[0].Row["wherestr"].ToString();
-					delouttype.Text = dv1[0].Row["outtype"].ToString();
+						delwherestr.Text = HttpUtility.HtmlEncode(dv1[0].Row["wherestr"].ToString());
+					delouttype.Text = HttpUtility.HtmlEncode(dv1[0].Row["outtype"].ToString());
 					this.delid.Value = delid;
 					dv1.Dispose();
 					dodel.Visible = true;

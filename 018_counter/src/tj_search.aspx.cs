@@ -451,14 +451,14 @@ namespace counter
 
 				for(int ii=0;ii<save_view.Count;ii++)
 				{
-					save_out = save_out + "<form name='do_save" + ii + "' action='tj_search.aspx' method=post><tr height='28'><td>□ <font class=fonts>" + save_view[ii].Row["name"].ToString() + "</font></td><td align=right>";
-					save_out = save_out + "<input name='content' type='hidden' value=\"" + save_view[ii].Row["content"] + "\">";
-					save_out = save_out + "<input type='hidden' name='wherestr' value=\"" + save_view[ii].Row["wherestr"] + "\">";
-					save_out = save_out + "<input type='hidden' name='outtype' value=\"" + save_view[ii].Row["outtype"] + "\">";
-					save_out = save_out + "<input type='hidden' name='wherename' value=\"" + save_view[ii].Row["name"] + "\">";
+					save_out = save_out + "<form name='do_save" + ii + "' action='tj_search.aspx' method=post><tr height='28'><td>□ <font class=fonts>" + HttpUtility.HtmlEncode(save_view[ii].Row["name"].ToString()) + "</font></td><td align=right>";
+					save_out = save_out + "<input name='content' type='hidden' value=\"" + HttpUtility.HtmlEncode(save_view[ii].Row["content"].ToString()) + "\">";
+					save_out = save_out + "<input type='hidden' name='wherestr' value=\"" + HttpUtility.HtmlEncode(save_view[ii].Row["wherestr"].ToString()) + "\">";
+					save_out = save_out + "<input type='hidden' name='outtype' value=\"" + HttpUtility.HtmlEncode(save_view[ii].Row["outtype"].ToString()) + "\">";
+					save_out = save_out + "<input type='hidden' name='wherename' value=\"" + HttpUtility.HtmlEncode(save_view[ii].Row["name"].ToString()) + "\">";
 					if(Session["master"].ToString()=="master" ||  int.Parse(Session["whatcan"].ToString())>=6 ) save_out = save_out + "<a href='javascript:dodel(" + save_view[ii].Row["id"] + ")'>删除</a> ";
 					save_out = save_out + "<a href='javascript:do_save" + ii + ".submit();'>查看结果</a> <input type='submit' value=' ' name='save' class='backc2'> &nbsp;</td></tr>";
-					if(save_view[ii].Row["content"].ToString() != "") save_out = save_out + "<tr><td colspan=2><p style='text-indent: 25;line-height: 130%;margin-left: 17;margin-right: 5;margin-top: 0;margin-bottom: 5'><font color='#555555'>" + save_view[ii].Row["content"] + "</font></td></tr>";
+					if(save_view[ii].Row["content"].ToString() != "") save_out = save_out + "<tr><td colspan=2><p style='text-indent: 25;line-height: 130%;margin-left: 17;margin-right: 5;margin-top: 0;margin-bottom: 5'><font color='#555555'>" + HttpUtility.HtmlEncode(save_view[ii].Row["content"].ToString()) + "</font></td></tr>";
 					save_out = save_out + "<tr height='1' class='backs'><td colspan=2><img src='images/touming.gif' width='1' height='1'></td></tr></form>";
 				}
 				save_out = save_out + "</table><br></td>";

@@ -12,9 +12,9 @@ namespace counter
 	public class help : System.Web.UI.Page
 	{
 		protected System.Web.UI.WebControls.Label msg;
-		public static string id;
-		public static string error;
-		public static DataView dv;
+		public string id;
+		public string error;
+		public DataView dv;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{

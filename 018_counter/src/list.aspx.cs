@@ -9,8 +9,8 @@ namespace counter
 {
 	public class list : System.Web.UI.Page
 	{
-		public static DataView dv;
-		public static DataView dv1;
+		public DataView dv;
+		public DataView dv1;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{

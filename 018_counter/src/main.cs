@@ -15,8 +15,8 @@ namespace counter
 	/// </summary>
 	public class main : System.Web.UI.Page
 	{
-		public static DataView dv, dv1;
-		public static string mNameEn;
+		public DataView dv, dv1;
+		public string mNameEn;
 		public int intvtotal;
 		public int intold_count;
 		public string strvfirst;

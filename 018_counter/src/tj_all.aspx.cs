@@ -9,9 +9,9 @@ namespace counter
 	public class tj_all : System.Web.UI.Page
 	{
 		protected System.Web.UI.WebControls.DataGrid show_all;
-		public static DataView dv;
+		public DataView dv;
 		protected System.Web.UI.HtmlControls.HtmlForm Form1;
-		public static DataView dv1;
+		public DataView dv1;
 		public  string strwherestr;
 		public  string strSql;
 		protected System.Web.UI.WebControls.LinkButton thefirst;

@@ -34,7 +34,7 @@ namespace counter
 		protected System.Web.UI.WebControls.HyperLink seehelp;
 		protected System.Web.UI.WebControls.Button searchsub;
 
-		public static DataView dv;
+		public DataView dv;
 		public string strwherestr;
 		public string strouttype;
 		public string strwherename;

@@ -88,7 +88,8 @@ public class TemplateTests
         Assert.Contains("#page2 { font-weight: bold }", page2.Html);
         Assert.Contains("#top4001 { font-weight: bold }", page2.Html);
         Assert.Contains("<img src=\"admin/UpImg/t.jpg\" alt=\"\"><a href=\"newsview4001_940001.html\">Timetable change</a> 2026-03-01<br>New times from June", page2.Html);
-        Assert.DoesNotContain("Night buses", page2.Html);  // the last page is filled up from the one before
+        Assert.DoesNotContain("Night buses", page2.Html);
+        Assert.DoesNotContain("Route 12 detour", page2.Html);  // the last page holds only what page 1 left
 
         var detail = b.Get("/newsview4001_940001.html");
         Assert.Contains("<h1>Timetable change</h1><img src=\"admin/UpImg/t.jpg\" alt=\"\"><p>Desk</p><p>New times from June</p>", detail.Html);
@@ -116,6 +117,7 @@ public class TemplateTests
         var page2 = b.Get("/product4002_2.html");
         Assert.Contains("Coach A", page2.Html);
         Assert.DoesNotContain("Coach C", page2.Html);
+        Assert.DoesNotContain("Coach B", page2.Html);
         Assert.Contains("href=\"product4002_1.html\">上一页</a>", page2.Html);
         Assert.Contains("href=\"product4002_2.html\">下一页</a>", page2.Html);
 
@@ -125,6 +127,22 @@ public class TemplateTests
         var about = b.Get("/about4003.html");
         Assert.Equal("About us", about.Text("h1"));
         Assert.Contains("<p>Founded in 1958 with <b>three</b> buses.</p>", about.Html);
+    }
+
+    [Fact]
+    public void TemplateWithARepeatedPictureAndANewsListWithoutNum()
+    {
+        Seed();
+        string file = Path.Combine(Root(), "site/template/t6repeat.html");
+        File.WriteAllText(file, "<!DOCTYPE html>\n<html>\n<head><title></title></head>\n<body>\n<img src=\"logo.gif\"><p>Buses</p><img src=\"logo.gif\">\n" +
+            "<newslist pid=\"4001\"><p>{title}</p></newslist>\n<p><pagelist><a href=\"{url}\">{page}</a></pagelist></p>\n</body>\n</html>\n");
+        try
+        {
+            var p = new Browser("localhost").Get("/news.aspx?sid=t6repeat&pid=4001");
+            Assert.Equal(HttpStatusCode.OK, p.Status);
+            Assert.Equal(new[] { "template/logo.gif", "template/logo.gif" }, p.Doc.QuerySelectorAll("img").Select(i => i.GetAttribute("src")));
+        }
+        finally { File.Delete(file); }
     }
 
     [Fact]

@@ -193,7 +193,7 @@ public class GetHtml
                 {
                     string title = attrs.Replace("src=\"", "src=\"template/");
 
-                    htmltext = htmltext.Replace(attrs, title);
+                    htmltext = htmltext.Remove(titleStart, attrs.Length).Insert(titleStart, title);
                 }
             }
         }
@@ -212,7 +212,7 @@ public class GetHtml
                 {
                      string title = attrs.Replace("href=\"", "href=\"template/");
 
-                    htmltext = htmltext.Replace(attrs, title);
+                    htmltext = htmltext.Remove(titleStart, attrs.Length).Insert(titleStart, title);
                 }
             }
         }
@@ -577,13 +577,13 @@ public class GetHtml
                     htmltext = htmltext.Replace("{pageid}", "page" + HttpContext.Current.Request.QueryString["page"].ToString());
                 }
 
-                string artsql = "select *"
-                       + "from(select top "
+                string artsql = "select top "
                        + contentname4length
-                       + " * from (select top "
-                       + contentname4length * pageid
-                       + " *  from product where parent_id="
-                       + contentfatherid + " or type=" + contentfatherid + " order by id desc)t order by id asc)p order by id desc";
+                       + " * from product where (parent_id="
+                       + contentfatherid + " or type=" + contentfatherid + ") and id not in (select top "
+                       + contentname4length * (pageid - 1)
+                       + " id from product where parent_id="
+                       + contentfatherid + " or type=" + contentfatherid + " order by id desc) order by id desc";
               
                 DataSet artds = DBClass.GetTableData(artsql, "sql");
 
@@ -863,13 +863,13 @@ public class GetHtml
                 }
 
 
-                string artsql = "select * "
-                       + "from(select top "
+                string artsql = "select top "
                        + newsnum
-                       + " * from (select top "
-                       + newsnum * pageid
-                       + " *  from news where parent_id="
-                       + newsid + " or type=" + newsid + " order by id desc)t order by id asc)n order by id desc";
+                       + " * from news where (parent_id="
+                       + newsid + " or type=" + newsid + ") and id not in (select top "
+                       + newsnum * (pageid - 1)
+                       + " id from news where parent_id="
+                       + newsid + " or type=" + newsid + " order by id desc) order by id desc";
 
                 DataSet artds = DBClass.GetTableData(artsql, "sql");
 
@@ -948,8 +948,8 @@ public class GetHtml
                     artsql = "select *  from news where parent_id=" + newsid + " or type=" + newsid + " order by id asc";
                     DataSet artds2 = DBClass.GetTableData(artsql, "sql");
 
-                    int pagecnt = artds2.Tables["sql"].Rows.Count / newsnum;
-                    if (artds2.Tables["sql"].Rows.Count % newsnum > 0)
+                    int pagecnt = newsnum > 0 ? artds2.Tables["sql"].Rows.Count / newsnum : 0;
+                    if (newsnum > 0 && artds2.Tables["sql"].Rows.Count % newsnum > 0)
                     {
                         pagecnt = pagecnt + 1;
                     }

@@ -203,7 +203,7 @@ namespace counter
 			DataView dvcounter = new DataView();
 			dscounter = SQLConn.ExecuteSqlForDataSet
 				("Select count(id) as vdaycon from CounterView where vtime>='"+timeday
-				+"' and vtime<='"+timeday1+"'");
+				+"' and vtime<'"+timeday1+"'");
 			dvcounter = dscounter.Tables[0].DefaultView;
 			dvcounter.Table.AcceptChanges();
 			if(dvcounter.Count>0)

@@ -206,7 +206,7 @@ namespace counter {
 			DataSet wdaySet =new System.Data.DataSet();
 			DataView wdayView=new System.Data.DataView ();
 			
-			wdaySet=SQLConn.ExecuteSqlForDataSet("Select count(id) as vdaycon from CounterView where vtime>='"+thedaystart+"' and vtime<='"+thedayend+"'");
+			wdaySet=SQLConn.ExecuteSqlForDataSet("Select count(id) as vdaycon from CounterView where vtime>='"+thedaystart+"' and vtime<'"+thedayend+"'");
 			wdayView=wdaySet.Tables[0].DefaultView;
 			wdayView.Table.AcceptChanges();
 

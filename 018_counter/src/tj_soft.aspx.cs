@@ -83,7 +83,7 @@ namespace counter {
 				opentext=opentext+"<td width=45 align=center><a title='"+softdata[j,0]+"，访问"+softdata[j,1]+"次，";
 				// Integer arithmetic truncates, so 1 of 3 visits gives 1000/3=333, then 33%.
 				// Shares can add up to less than 100.
-				persent=int.Parse(softdata[j,1].ToString())*1000/all/10;
+				persent=(int)(long.Parse(softdata[j,1].ToString())*1000/all/10);
 				openme=openme+persent+"%'></td>";
 				opentext=opentext+persent+"%'>";
 				// Captions are cut to six characters so they fit the 45-wide cell.
@@ -142,7 +142,7 @@ namespace counter {
 			{
 				openme=openme+"<td width=45 valign=bottom background='images/tu_back.gif' align=center><img style='BORDER-BOTTOM: #000000 1px solid' src='images/tu.gif' height='"+(int)(float.Parse(softdata[j,1].ToString())/(hig)*100)+"' width='9' alt='"+softdata[j,0]+"，访问"+softdata[j,1]+"次，";
 				opentext=opentext+"<td width=45 align=center><a title='"+softdata[j,0]+"，访问"+softdata[j,1]+"次，";
-				persent=int.Parse(softdata[j,1].ToString())*1000/all/10;
+				persent=(int)(long.Parse(softdata[j,1].ToString())*1000/all/10);
 				openme=openme+persent+"%'></td>";
 				opentext=opentext+persent+"%'>"+softdata[j,0]+"</font></a></td>";
 			}
@@ -193,7 +193,7 @@ namespace counter {
 				opentext=softdView[j].Row["vwidth"].ToString();
 				openwidth=softdView[j].Row["allwidth"].ToString();
 				openme=openme+"<tr><td width='40' align=right><a title='"+opentext+"，访问"+openwidth+"次，";
-				persent=int.Parse(openwidth.ToString())*1000/all/10;
+				persent=(int)(long.Parse(openwidth.ToString())*1000/all/10);
 				openme=openme+persent+"%'>"+opentext+"</a>&nbsp;</td>";
 
 				openme=openme+"<td width='230' background='images/tu_back_2.gif' align=left>";

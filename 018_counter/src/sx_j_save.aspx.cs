@@ -88,12 +88,12 @@ namespace counter
 			}
 			else
 			{
-				strwherestr = strwherestr.Replace("'","''");			//为了加入数据库
+				string sqlwherestr = strwherestr.Replace("'","''");			//为了加入数据库
 				if(dv1.Count>0&&stroverwrite=="1")
 				{
 					//修改
 					strSQL = "update mysave set ";
-					strSQL = strSQL + "wherestr=N'" + strwherestr + "',";			
+					strSQL = strSQL + "wherestr=N'" + sqlwherestr + "',";			
 					strSQL = strSQL + "content=N'" + strcontent + "',";
 					strSQL = strSQL + "outtype=N'" + strouttype.Replace("'","''") + "'";
 					strSQL = strSQL+" where name='" + strwherename + "'";
@@ -105,7 +105,7 @@ namespace counter
 					strSQL="insert into mysave values(N'";
 					strSQL=strSQL+strwherename+"',N'";
 					strSQL=strSQL+strcontent+"',N'";
-					strSQL=strSQL+strwherestr+"',N'";
+					strSQL=strSQL+sqlwherestr+"',N'";
 					strSQL=strSQL+strouttype.Replace("'","''")+"')";
 					SQLConn.ExecuteSql(strSQL);
 				}

@@ -28,7 +28,7 @@ namespace counter
 			if(Session["whatcan"]==null)
 				Session["whatcan"]=dv[0].Row["whatcan"].ToString();
 			
-			id = Request.QueryString["id"];
+			id = Request.QueryString["id"] ?? "";
 			error = Request.QueryString["error"];
 
 		switch(id)
@@ -94,7 +94,7 @@ namespace counter
 			case "007":
 				NameValueCollection http_var_names = HttpContext.Current.Request.ServerVariables;
 				string myvvvddd=http_var_names["URL"].ToString();
-				myvvvddd=myvvvddd.Substring(0,myvvvddd.IndexOf("help.aspx",0,myvvvddd.Length));
+				myvvvddd=myvvvddd.Substring(0,myvvvddd.IndexOf("help.aspx",0,myvvvddd.Length,StringComparison.OrdinalIgnoreCase));
 				myvvvddd = "http://" + http_var_names["HTTP_HOST"].ToString() + myvvvddd;
 				msg.Text = "<p class=p1><font class=fonts><b>为什么系统提示我“该系统尚未启用”？</b></font>";
 				msg.Text += "<p class=p1>这是因为您统计结果还是0，这可能是因为您还没有在被统计页面放上统计代码，或者放上了以后被统计页面还没有被访问过。统计系统的嵌入代码是：";

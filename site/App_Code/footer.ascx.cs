@@ -13,7 +13,7 @@ using System.Web.UI.HtmlControls;
 public class uc_footer : System.Web.UI.UserControl
 {
     protected Repeater RepeaterTPF;
-    protected TextBox lblkeybottom;
+    protected Label lblkeybottom;
 
     #region
     protected DefaultProfile Profile

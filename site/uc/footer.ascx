@@ -5,7 +5,6 @@
             <ItemTemplate><li><%# Eval("title") %></li></ItemTemplate>
         </asp:Repeater>
     </ul>
-    <asp:TextBox ID="lblkeybottom" runat="server" Visible="false" />
-    <p><%= lblkeybottom.Text %></p>
+    <p><asp:Label ID="lblkeybottom" runat="server" /></p>
     <p>Copyright &copy; <%= GetCopyDate() %> <%= allTitle %></p>
 </div>

@@ -95,7 +95,7 @@ namespace counter
 
 					if(strwherestr=="") strwherestr = " where ";
 					if(tmptime1!="--") strwherestr = strwherestr + "and (vtime>='" + tmptime1 + "') ";
-					if(tmptime2!="--") strwherestr = strwherestr + "and (vtime<='" + tmptime2 + "') ";
+					if(tmptime2!="--") strwherestr = strwherestr + "and (vtime<'" + tmptime2 + "') ";
 					if(tmpip!="") strwherestr = strwherestr + "and (vip like '%" + tmpip + "%') ";
 					if(tmpwhere!="") strwherestr = strwherestr + "and ((vwhere like '%" + tmpwhere + "%') or (vwheref like '%" + tmpwhere + "%')) ";
 					if(strwherename!="") strwherestr = strwherestr + "and (vOS like '%" + strwherename + "%') ";

@@ -61,7 +61,7 @@ namespace counter
 				ps[i] = new SqlParameter("@w" + i, mc[i].Groups[1].Value.Replace("''", "'"));
 				wherestr = wherestr.Substring(0, mc[i].Index) + "@w" + i + wherestr.Substring(mc[i].Index + mc[i].Length);
 			}
-			if (!Regex.IsMatch(wherestr, @"^\s*(where(\s|[()]|[<>]?=|vtime|vip|vwheref?|vOS|vsoft|vcome|vpage|like|and|or|@w\d+)*)?$", RegexOptions.IgnoreCase))
+			if (!Regex.IsMatch(wherestr, @"^\s*(where(\s|[()]|[<>]=?|=|vtime|vip|vwheref?|vOS|vsoft|vcome|vpage|like|and|or|@w\d+)*)?$", RegexOptions.IgnoreCase))
 				throw new ArgumentException("检索条件不合乎要求：" + wherestr);
 			return wherestr;
 		}

@@ -155,7 +155,7 @@ public class GetHtml
             string title = dsbase.Tables["sql"].Rows[0]["keywords"].ToString();
             listcontent2 = listcontent1.Replace("content=\"", "content=\"" + title);
 
-            htmltext = htmltext.Replace(listcontent1, listcontent2)+"....";
+            htmltext = htmltext.Replace(listcontent1, listcontent2);
 
         }
 
@@ -172,7 +172,7 @@ public class GetHtml
             string title = dsbase.Tables["sql"].Rows[0]["discription"].ToString();
              listcontent2 = listcontent1.Replace("content=\"", "content=\"" +  title);
 
-            htmltext = htmltext.Replace(listcontent1, listcontent2) + "....";
+            htmltext = htmltext.Replace(listcontent1, listcontent2);
 
         }
 
@@ -434,10 +434,10 @@ public class GetHtml
 
             string menusql = "select * from webmenu where parent_id=" + contentfatherid + " or id=" + contentfatherid + " and show=1 order by id asc";
             DataSet memusds = DBClass.GetTableData(menusql, "sql");
-            if (memusds.Tables["sql"].Rows[0]["parent_id"].ToString() == "0")
+            if (memusds.Tables["sql"].Rows.Count == 0 || memusds.Tables["sql"].Rows[0]["parent_id"].ToString() == "0")
             {
 
-                string menusql2 = "select * from webmenu where  parent_id=" + contentfatherid + " order by id asc";
+                string menusql2 = "select * from webmenu where  parent_id=" + contentfatherid + " and show=1 order by id asc";
                 memusds = DBClass.GetTableData(menusql2, "sql");
             }
             else
@@ -610,7 +610,7 @@ public class GetHtml
 
                 if (htmltext.IndexOf("{ptitle}") > 0 && HttpContext.Current.Request.RawUrl.IndexOf("product") >= 0)
                 {
-                    htmltext = htmltext.Replace("{ptitle}", nowviewds.Tables["sql"].Rows[0]["title"].ToString());
+                    htmltext = htmltext.Replace("{ptitle}", nowviewds.Tables["sql"].Rows.Count > 0 ? nowviewds.Tables["sql"].Rows[0]["title"].ToString() : "");
                 }
 
 
@@ -719,15 +719,17 @@ public class GetHtml
             string artsql = "select * from product where id=" + contentnameid + "  order by id desc";
             DataSet artds = DBClass.GetTableData(artsql, "sql");
 
+            if (artds.Tables["sql"].Rows.Count > 0)
+            {
+                listcontent2 = listcontent2 + listcontent1.Replace("{title}", artds.Tables["sql"].Rows[0]["title"].ToString());
+                listcontent2 = listcontent2.Replace("{imgurl}", artds.Tables["sql"].Rows[0]["images"].ToString());
+                listcontent2 = listcontent2.Replace("{info}", artds.Tables["sql"].Rows[0]["info"].ToString());
+                listcontent2 = listcontent2.Replace("{content}", artds.Tables["sql"].Rows[0]["content"].ToString()==null?"":artds.Tables["sql"].Rows[0]["content"].ToString());
 
-            listcontent2 = listcontent2 + listcontent1.Replace("{title}", artds.Tables["sql"].Rows[0]["title"].ToString());
-            listcontent2 = listcontent2.Replace("{imgurl}", artds.Tables["sql"].Rows[0]["images"].ToString());
-            listcontent2 = listcontent2.Replace("{info}", artds.Tables["sql"].Rows[0]["info"].ToString());
-            listcontent2 = listcontent2.Replace("{content}", artds.Tables["sql"].Rows[0]["content"].ToString()==null?"":artds.Tables["sql"].Rows[0]["content"].ToString());
+                htmltext = htmltext.Replace(contenttxt, listcontent2);
 
-            htmltext = htmltext.Replace(contenttxt, listcontent2);
-
-            keytitle = keytitle + "," + artds.Tables["sql"].Rows[0]["title"].ToString();
+                keytitle = keytitle + "," + artds.Tables["sql"].Rows[0]["title"].ToString();
+            }
         }
 
 
@@ -908,7 +910,7 @@ public class GetHtml
                         listcontent2 = listcontent2.Replace("{content}", attrxtcontent);
                     }
 
-                    if (nowviewds.Tables["sql"].Rows[0]["otherview"].ToString() != "")
+                    if (nowviewds.Tables["sql"].Rows.Count > 0 && nowviewds.Tables["sql"].Rows[0]["otherview"].ToString() != "")
                     {
                         listcontent2 = listcontent2.Replace("{url}", "newsview_" + nowviewds.Tables["sql"].Rows[0]["otherview"].ToString() + artds.Tables["sql"].Rows[k2]["parent_id"].ToString() + "_" + artds.Tables["sql"].Rows[k2]["id"].ToString() + ".html");
                     }
@@ -925,7 +927,7 @@ public class GetHtml
                 if (htmltext.IndexOf("{ptitle}") > 0 && HttpContext.Current.Request.RawUrl.IndexOf("news") >= 0)
                 {
 
-                    htmltext = htmltext.Replace("{ptitle}", nowviewds.Tables["sql"].Rows[0]["title"].ToString());
+                    htmltext = htmltext.Replace("{ptitle}", nowviewds.Tables["sql"].Rows.Count > 0 ? nowviewds.Tables["sql"].Rows[0]["title"].ToString() : "");
                 }
 
 
@@ -1005,15 +1007,17 @@ public class GetHtml
             string artsql = "select * from news where id=" + contentnameid + "  order by id desc";
             DataSet artds = DBClass.GetTableData(artsql, "sql");
 
+            if (artds.Tables["sql"].Rows.Count > 0)
+            {
+                listcontent2 = listcontent2 + listcontent1.Replace("{title}", artds.Tables["sql"].Rows[0]["title"].ToString());
+                listcontent2 = listcontent2.Replace("{imgurl}", artds.Tables["sql"].Rows[0]["images"].ToString());
+                listcontent2 = listcontent2.Replace("{info}", artds.Tables["sql"].Rows[0]["info"].ToString());
+                listcontent2 = listcontent2.Replace("{content}", artds.Tables["sql"].Rows[0]["content"].ToString()==null?"":artds.Tables["sql"].Rows[0]["content"].ToString());
 
-            listcontent2 = listcontent2 + listcontent1.Replace("{title}", artds.Tables["sql"].Rows[0]["title"].ToString());
-            listcontent2 = listcontent2.Replace("{imgurl}", artds.Tables["sql"].Rows[0]["images"].ToString());
-            listcontent2 = listcontent2.Replace("{info}", artds.Tables["sql"].Rows[0]["info"].ToString());
-            listcontent2 = listcontent2.Replace("{content}", artds.Tables["sql"].Rows[0]["content"].ToString()==null?"":artds.Tables["sql"].Rows[0]["content"].ToString());
+                htmltext = htmltext.Replace(newscontenttxt, listcontent2);
 
-            htmltext = htmltext.Replace(newscontenttxt, listcontent2);
-
-            keytitle = keytitle + "," + artds.Tables["sql"].Rows[0]["title"].ToString();
+                keytitle = keytitle + "," + artds.Tables["sql"].Rows[0]["title"].ToString();
+            }
         }
 
 
@@ -1034,7 +1038,7 @@ public class GetHtml
             string artsql = "select * from webmenu where id=" + pidvalue + " order by id asc";
             DataSet artds = DBClass.GetTableData(artsql, "sql");
 
-            if (htmltext.IndexOf("{topid}") > 0)
+            if (htmltext.IndexOf("{topid}") > 0 && artds.Tables["sql"].Rows.Count > 0)
             {
                 if (artds.Tables["sql"].Rows[0]["parent_id"].ToString() == "0")
                 {
@@ -1047,7 +1051,10 @@ public class GetHtml
             }
 
 
-            keytitle = keytitle + artds.Tables["sql"].Rows[0]["title"].ToString() + ",";
+            if (artds.Tables["sql"].Rows.Count > 0)
+            {
+                keytitle = keytitle + artds.Tables["sql"].Rows[0]["title"].ToString() + ",";
+            }
         }
 
         #endregion  单页end
@@ -1130,7 +1137,7 @@ public class GetHtml
                listcontent2 = listcontent2 + listcontent1.Replace("{title}", dsbase.Tables["sql"].Rows[k2]["username"].ToString());
 
                string urltxt = dsbase.Tables["sql"].Rows[k2]["moneys"].ToString();
-               if (urltxt.IndexOf("http://") < 0) 
+               if (urltxt.IndexOf("http://") < 0 && urltxt.IndexOf("https://") < 0) 
                {
                    urltxt = "http://" + urltxt;
                }

@@ -102,7 +102,7 @@ public class melrivia_admin_addactive : System.Web.UI.Page
         if (FileUpload1.PostedFile.ContentLength < 500000)
         {
             string ImgPath = System.IO.Path.GetFileName(FileUpload1.FileName);
-            string Timename = DateTime.Now.ToString("yyyyMMddhhmmss");
+            string Timename = DateTime.Now.ToString("yyyyMMddHHmmss");
 
             int ii = ImgPath.LastIndexOf(".");
             string ImgPath2 = ImgPath.Substring(ii + 1);

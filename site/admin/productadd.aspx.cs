@@ -97,7 +97,7 @@ public partial class admin_addbook : System.Web.UI.Page
             check1 = 0;
         }
         
-        string sql = ("insert into product(type,parent_id,title,images,info,content,front,addtime)values("+Convert.ToInt32(this.DropDownList1.SelectedValue)+","+pid+",'" + SqlText(title.Text) + "','" + SqlText(this.txtProImg.Text.ToString()) + "','" + SqlText(this.info.Text.ToString().Replace("\n","<br />")) + "','" + SqlText(Request.Form["content1"]) + "'," + check1 + ",'" + DateTime.Now.ToString("yyyy-MM-dd").ToString() + "')");
+        string sql = ("insert into product(type,parent_id,title,images,info,content,front,addtime)values("+Convert.ToInt32(this.DropDownList1.SelectedValue)+","+pid+",'" + SqlText(title.Text) + "','" + SqlText(this.txtProImg.Text.ToString()) + "','" + SqlText(this.info.Text.ToString().Replace("\n","<br />")) + "','" + SqlText(Request.Form["content1"]) + "'," + check1 + ",'" + SqlText(times.Text.Trim()) + "')");
         if (DBClass.OperatorCommand(sql))
         {
             Response.Write("<script>alert('添加成功！');this.location.href='productlist.aspx?pid=" + pid + "'</script>");
@@ -159,7 +159,7 @@ public partial class admin_addbook : System.Web.UI.Page
         if (FileUpload1.PostedFile.ContentLength < 500000)
         {
             string file_path = FileUpload1.FileName;
-            string new_name = System.DateTime.Now.ToString("yyyyMMddhhmmss");
+            string new_name = System.DateTime.Now.ToString("yyyyMMddHHmmss");
             string file_path1 = file_path.Substring(file_path.LastIndexOf("\\") + 1);
             string file_path2 = file_path.Substring(file_path.LastIndexOf(".") + 1);
 

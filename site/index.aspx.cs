@@ -78,9 +78,16 @@ public partial class _Index : System.Web.UI.Page
         HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
         Stream stream = webResponse.GetResponseStream();
         StreamReader reader = new StreamReader(stream, Encoding.GetEncoding("utf-8"));
-        string contect = reader.ReadToEnd();
-        reader.Close();
-        webResponse.Close();
+        string contect;
+        try
+        {
+            contect = reader.ReadToEnd();
+        }
+        finally
+        {
+            reader.Close();
+            webResponse.Close();
+        }
         return contect;
     }
     /// <summary>

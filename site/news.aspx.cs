@@ -109,9 +109,16 @@ public partial class _News : System.Web.UI.Page
         Stream pageStream = pageResponse.GetResponseStream();
         // The body is always read as UTF-8, whatever charset the response declares.
         StreamReader pageReader = new StreamReader(pageStream, System.Text.Encoding.GetEncoding("utf-8"));
-        string neededpage = pageReader.ReadToEnd();
-        pageReader.Close();
-        pageResponse.Close();
+        string neededpage;
+        try
+        {
+            neededpage = pageReader.ReadToEnd();
+        }
+        finally
+        {
+            pageReader.Close();
+            pageResponse.Close();
+        }
         return neededpage;
     }
     public void Urlbind()

@@ -1154,11 +1154,11 @@ public class GetHtml
     //获取新内容页面
     private static string GetPage(string url)
     {
-
+        HttpWebResponse response = null;
         try
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            response = (HttpWebResponse)request.GetResponse();
             Stream stream = response.GetResponseStream();
             StreamReader reader = new StreamReader(stream, System.Text.Encoding.GetEncoding("utf-8"));
             string text = reader.ReadToEnd();
@@ -1173,6 +1173,13 @@ public class GetHtml
         catch (Exception)
         {
             return "urlno" + "文件加载" + url + "时出现错误，请确认是否存在！";
+        }
+        finally
+        {
+            if (response != null)
+            {
+                response.Close();
+            }
         }
     }
 

@@ -73,9 +73,9 @@ public class WeChatTests
                 Home + "/UpLoads/" + fare + ".jpg", Home + "/UpLoads/" + fare + ".jpg" }, Item(x));
         }
         Assert.Equal(new[] { "这是从火车站到汽车站的乘车方案,点击查看具体信息。", "这是从火车站到汽车站的乘车方案点击查看具体信息。",
-            Home + "/images/linepic.gif", Home + "/mmapview.aspx?sid=火车站&eid=汽车站" }, Item(Text("火车站@汽车站")));
+            Home + "/images/linepic.gif", Home + "/mmapview.aspx?sid=%e7%81%ab%e8%bd%a6%e7%ab%99&eid=%e6%b1%bd%e8%bd%a6%e7%ab%99" }, Item(Text("火车站@汽车站")));
         Assert.Equal(new[] { "这是你到汽车站的乘车方案,点击查看具体信息。", "这是你到汽车站的乘车方案点击查看具体信息。",
-            Home + "/images/linepic.gif", Home + "/mmaplocation.aspx?sid=&eid=汽车站" }, Item(Text("@汽车站")));
+            Home + "/images/linepic.gif", Home + "/mmaplocation.aspx?sid=&eid=%e6%b1%bd%e8%bd%a6%e7%ab%99" }, Item(Text("@汽车站")));
     }
 
     [Fact]
@@ -125,7 +125,7 @@ public class WeChatTests
             ("service6", 6, "旅游包车-示例客运", Home + "/images/bb_1.jpg", "/mservice6.html"),
             ("service7", 7, "城市公交-示例客运", Home + "/images/bb_2.jpg", "/mservice7.html"),
             ("service8", 8, "汽车租赁-示例客运", Home + "/images/bb_3.jpg", "/mservice8.html"),
-            ("service9", 9, "汽车租赁-示例客运", Home + "/images/bb_4.jpg", "/mservice9.html"),
+            ("service9", 9, "出租车-示例客运", Home + "/images/bb_4.jpg", "/mservice9.html"),
             ("busline", 10, "条线查询-示例客运", Home + "/images/buslinepic.jpg", "/mservice10.html") };
         foreach (var k in keys)
             Assert.Equal(new[] { k.title, k.id == 6 ? new string('长', 115) + "..." : $"第{k.id}篇 article", k.pic, Home + k.url }, Item(Click(k.key)));

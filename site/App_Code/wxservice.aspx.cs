@@ -261,6 +261,11 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
             string err = ex.Message;
             return string.Empty;
         }
+        finally
+        {
+            if (sr != null) sr.Close();
+            if (response != null) response.Close();
+        }
     }
 
     public static string GetUrl(string url)
@@ -270,8 +275,15 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
         WebRequest wr = WebRequest.Create(uri);
         WebResponse ws = (HttpWebResponse)wr.GetResponse();
         StreamReader sr = new StreamReader(ws.GetResponseStream(), Encoding.UTF8);
-        string str = sr.ReadToEnd();
-        return str;
+        try
+        {
+            return sr.ReadToEnd();
+        }
+        finally
+        {
+            sr.Close();
+            ws.Close();
+        }
       
     }
     public string GetPageGET(string posturl)
@@ -307,6 +319,11 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
         {
             string err = ex.Message;
             return string.Empty;
+        }
+        finally
+        {
+            if (sr != null) sr.Close();
+            if (response != null) response.Close();
         }
     }
 
@@ -434,7 +451,7 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
                         n.Description = "这是你到" + db + "的乘车方案点击查看具体信息。"; ;
                         n.PicUrl = "http://cs.transit-portal.example/images/linepic.gif";
                         n.Title = "这是你到" + db + "的乘车方案,点击查看具体信息。";
-                        n.Url = "http://cs.transit-portal.example/mmaplocation.aspx?sid="+da+"&eid="+db;
+                        n.Url = "http://cs.transit-portal.example/mmaplocation.aspx?sid="+HttpUtility.UrlEncode(da)+"&eid="+HttpUtility.UrlEncode(db);
                         news.Add(n);
                     }
                     Response.Write(ResponseWeixin.ResponsePic(news, text.FromUserName, text.ToUserName));
@@ -454,7 +471,7 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
                         n.Description = "这是从" + da + "到" + db + "的乘车方案点击查看具体信息。"; ;
                         n.PicUrl = "http://cs.transit-portal.example/images/linepic.gif";
                         n.Title = "这是从" + da + "到" + db + "的乘车方案,点击查看具体信息。";
-                        n.Url = "http://cs.transit-portal.example/mmapview.aspx?sid=" + da + "&eid=" + db + "";
+                        n.Url = "http://cs.transit-portal.example/mmapview.aspx?sid=" + HttpUtility.UrlEncode(da) + "&eid=" + HttpUtility.UrlEncode(db) + "";
                         news.Add(n);
                     }
                     Response.Write(ResponseWeixin.ResponsePic(news, text.FromUserName, text.ToUserName));
@@ -696,7 +713,7 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
 
                         string picpath = "images/bb_4.jpg";
 
-                        string stitle = "汽车租赁-示例客运";
+                        string stitle = "出租车-示例客运";
 
                         if (GetNewContent(htmlStr).Length > 115)
                         {
@@ -930,6 +947,7 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
     /// 验证微信签名
     /// </summary>
     /// <returns></returns>
+    private static readonly object txtLock = new object();
     private bool checkSignature()
     {
         string signature = Request.QueryString["signature"];
@@ -943,13 +961,17 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
         tmpStr = System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(tmpStr, "SHA1");
         tmpStr = tmpStr.ToLower();
         string path = Server.MapPath("txt.txt");
-        FileStream fs = new FileStream(path, FileMode.Append);
-        StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.GetEncoding("UTF-8"));
-        sw.Flush();
-        string str = "signature=" + signature + ",timestamp=" + timestamp;
-        sw.WriteLine(str);
-        sw.Flush();
-        sw.Close();
+        //同时来的请求依次写入日志文件，不同时打开它
+        lock (txtLock)
+        {
+            FileStream fs = new FileStream(path, FileMode.Append);
+            StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.GetEncoding("UTF-8"));
+            sw.Flush();
+            string str = "signature=" + signature + ",timestamp=" + timestamp;
+            sw.WriteLine(str);
+            sw.Flush();
+            sw.Close();
+        }
         if (signature != null && tmpStr.Equals(signature.ToLower()))
         {
 

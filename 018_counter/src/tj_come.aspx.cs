@@ -69,7 +69,7 @@ namespace counter
 				show_String = show_String+"<tr><td width='220' align=right><a href='" 
 					+HrefText(thecome)+"' target='_blank' title='"
 					+HttpUtility.HtmlEncode(thecome)+"，访问"+ theall +"次，";
-				int click_counter = int.Parse(theall.ToString())*1000/sum/10;
+				int click_counter = (int)(long.Parse(theall.ToString())*1000/sum/10);
 				show_String = show_String+ click_counter + "%'>"+HttpUtility.HtmlEncode(thecome_show)+
 					"</a>&nbsp;</td>";
 				show_String = show_String + "<td width='230' background='images/tu_back_2.gif' align=left>";

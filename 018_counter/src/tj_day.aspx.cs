@@ -104,7 +104,7 @@ namespace counter
 				show_String = show_String+"，访问"+mycounter2[i,0] +"次，";
 
 				int click_counter;
-				click_counter = int.Parse(mycounter2[i,0].ToString())*1000/sum1/10;
+				click_counter = (int)(long.Parse(mycounter2[i,0].ToString())*1000/sum1/10);
 				show_String = show_String+ click_counter +"%'></td>";
 				show_String1 = show_String1+"<td width=15 align=center><a title='"+mycounter2[i,1]+"日，星期"
 					+weekday[int.Parse(mycounter2[i,2].ToString())];
@@ -157,7 +157,7 @@ namespace counter
 					+ "' width='9' alt='"+(i1+1)+"日，访问"+sum22[i1]+"次，";
 
 				int click_counter;
-				click_counter = int.Parse(sum22[i1].ToString())*1000/sum2/10;
+				click_counter = (int)(long.Parse(sum22[i1].ToString())*1000/sum2/10);
 				show_String2 = show_String2+ click_counter +"%'></td>";
 				show_String11 = show_String11+"<td width=15 align=center><a title='"+(i1+1)+"日，访问"+ sum22[i1]
 							+"次，"+click_counter

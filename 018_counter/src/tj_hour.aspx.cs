@@ -83,7 +83,7 @@ public class tj_hour : System.Web.UI.Page {
 				// Bar height is a percentage of the busiest hour, at most 100 pixels.
 				hour_chart=hour_chart+"<td width=15 valign=bottom background='images/tu_back.gif' align=center><img style='BORDER-BOTTOM: #000000 1px solid;' src='images/tu.gif'	height='"+(int)((float.Parse(hour_int[tempHour].ToString())/todayhigh)*100)+"' width='9' alt='"+tempHour+"时，访问"+hour_int[tempHour]+"次，";
 				// Share in whole percent, truncated: 37 of 400 visits gives 37000/400/10 = 9.
-				thishourper=int.Parse(hour_int[tempHour].ToString())*1000/alltoday/10;
+				thishourper=(int)(long.Parse(hour_int[tempHour].ToString())*1000/alltoday/10);
 				hour_chart=hour_chart+thishourper+"%'></td>";
 				hour_label=hour_label+"<td width=15 align=center><a title='"+tempHour+"时，访问"+hour_int[tempHour]+"次，";
 				hour_label=hour_label+thishourper+"%'><font face='Arial' style='letter-spacing: -1'>"+tempHour+"</font></a></td>";
@@ -114,7 +114,7 @@ public class tj_hour : System.Web.UI.Page {
 			for (int i=0;i<24;i++)
 			{
 				vhour_chart=vhour_chart+"<td width=15 valign=bottom background='images/tu_back.gif' align=center><img style='BORDER-BOTTOM: #000000 1px solid;' src='images/tu.gif'	height='"+(int)((float.Parse(alldayinthishour[i].ToString())/allsiteid)*100)+"' width='9' alt='"+i+"时，访问"+alldayinthishour[i]+"次，";
-				thishourper=int.Parse(alldayinthishour[i].ToString())*1000/allsitetoday/10;
+				thishourper=(int)(long.Parse(alldayinthishour[i].ToString())*1000/allsitetoday/10);
 				vhour_chart=vhour_chart+thishourper+"%'></td>";
 				vhour_label=vhour_label+"<td width=15 align=center><a title='"+i+"时，访问"+alldayinthishour[i]+"次，";
 				vhour_label=vhour_label+thishourper+"%'><font face='Arial' style='letter-spacing: -1'>"+i+"</font></a></td>";

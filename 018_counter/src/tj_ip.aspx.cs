@@ -82,7 +82,7 @@ public class tj_ip : System.Web.UI.Page {
 					ip_choice = ip.Substring(0,33)+"...";
 				}
 				chart = chart + "<tr><td width='120' align=right><a title='"+ HtmlText(ip) +"，访问"+ip_allnumber+"次，";
-				ip_bl=int.Parse(ip_allnumber.ToString())*1000/allsiteip/10;
+				ip_bl=(int)(long.Parse(ip_allnumber.ToString())*1000/allsiteip/10);
 				chart = chart + ip_bl + "%'>";
 				chart = chart + HtmlText(ip_choice)+ "</a>&nbsp;</td>";
 				chart = chart + "<td width='230' background='images/tu_back_2.gif' align=left>";

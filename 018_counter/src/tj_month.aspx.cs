@@ -75,7 +75,7 @@ public class tj_month : System.Web.UI.Page {
 
 				chart_choice = chart_choice + "<tr><td width='40' align=right><a title='"+ str_year +"年，访问"+str_allnumber+"次，";
 				// Share in whole percent, truncated, as for the other charts.
-				int  showper=int.Parse(str_allnumber.ToString())*1000/allsitemonth/10;
+				int  showper=(int)(long.Parse(str_allnumber.ToString())*1000/allsitemonth/10);
 				chart_choice = chart_choice + showper + "%'>";
 				chart_choice = chart_choice + str_year+ "</a>&nbsp;</td>";
 				chart_choice = chart_choice + "<td width='230' background='images/tu_back_2.gif' align=left><img style='BORDER-left: #000000 1px solid;' src='images/tu.gif'";
@@ -137,7 +137,7 @@ public class tj_month : System.Web.UI.Page {
 			// Labels add 1 back to show months 1 to 12.
 			all_chart=all_chart+" height='" + (int)(float.Parse(alldayinthisMonth[tempHour].ToString())/allsiteid * 100) + "' width='9' alt='"+(tempHour+1)+"月";
 			all_chart=all_chart+"，访问"+alldayinthisMonth[tempHour]+"次，";
-			int monthchoice=int.Parse(alldayinthisMonth[tempHour].ToString())*1000/allsitemonth/10;
+			int monthchoice=(int)(long.Parse(alldayinthisMonth[tempHour].ToString())*1000/allsitemonth/10);
 			all_chart=all_chart+monthchoice+"%'></td>";
 			all_label=all_label+"<td width=20 align=center><a title='"+(tempHour+1)+"月，访问"+alldayinthisMonth[tempHour]+"次，";
 			all_label=all_label+monthchoice+"%'><font face='Arial' style='letter-spacing: -1'>"+(tempHour+1)+"</font></a></td>";

@@ -77,7 +77,7 @@ public class tj_page : System.Web.UI.Page {
 			// The link target is filtered by PageHref; the title and label are encoded separately.
 			chart = chart + "<tr><td width='220' align=right><a href='"+ PageHref(page) +"' target='_blank'";
 			chart = chart + " title='"+HtmlText(page)+"，访问"+page_allnumber+"次，";
-			page_bl=int.Parse(page_allnumber.ToString())*1000/allsitepage/10;
+			page_bl=(int)(long.Parse(page_allnumber.ToString())*1000/allsitepage/10);
 			chart = chart + page_bl + "%'>";
 			chart = chart + HtmlText(page_choice)+ "</a>&nbsp;</td>";
 			chart = chart + "<td width='230' background='images/tu_back_2.gif' align=left>";

@@ -246,7 +246,7 @@ namespace counter
 			myview.Dispose();
 			if(statval==0) statval=1;
 			if(AllPeo==0) AllPeo=1;
-			for(int ii=0;ii<thehow;ii++) perc[ii] = int.Parse(vali[ii].ToString()) * 1000 /AllPeo /10;
+			for(int ii=0;ii<thehow;ii++) perc[ii] = (int)(long.Parse(vali[ii].ToString())*1000/AllPeo/10);
 			if(thewhich=="vweek") for(int ii=0;ii<thehow;ii++) alti[ii] = strweek[int.Parse(alti[ii].ToString())];
 			return HengOut(statname,tuwidth,statval,thehow,vali,alti,perc,unit);
 		}
@@ -377,7 +377,7 @@ namespace counter
 	
 			if(statval==0) statval=1;
 			if(AllPeo==0) AllPeo=1;
-			for(int ii=0;ii<tuhow;ii++) perc[ii] = int.Parse(vali[ii].ToString()) * 1000 /AllPeo /10;
+			for(int ii=0;ii<tuhow;ii++) perc[ii] = (int)(long.Parse(vali[ii].ToString())*1000/AllPeo/10);
 			if(thewhich=="vweek") for(int ii=0;ii<tuhow;ii++) altu[ii] = strweek[int.Parse(altu[ii].ToString())];
 			return ShuOut(statname,leftwidth,statval,tuhow,vali,altu,altli,perc,linkflag);
 		}

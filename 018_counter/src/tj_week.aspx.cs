@@ -123,7 +123,7 @@ namespace counter {
 				openme1=openme1+"<td width=15 valign=bottom background='images/tu_back.gif' align=center><img style='BORDER-BOTTOM: #000000 1px solid' src='images/tu.gif'";
 				openme1=openme1+" height='"+(int)(float.Parse(daydata2[j,0].ToString())/(maxcount)*100)+"' width='9' alt='"+daydata2[j,1]+"日，星期"+week[int.Parse(daydata2[j,2].ToString())];
 				openme1=openme1+"，访问"+daydata2[j,0]+"次，";
-				persent=int.Parse(daydata2[j,0].ToString())*1000/sumcount/10;
+				persent=(int)(long.Parse(daydata2[j,0].ToString())*1000/sumcount/10);
 				openme1=openme1+persent+"%'></td>";
 				opentext1=opentext1+"<td width=15 align=center><a title='"+daydata2[j,1]+"日，星期"+week[int.Parse(daydata2[j,2].ToString())];
 				opentext1=opentext1+"，访问"+daydata2[j,0]+"次，";
@@ -166,7 +166,7 @@ namespace counter {
 				openme2=openme2+"<td width=15 valign=bottom background='images/tu_back.gif' align=center><img style='BORDER-BOTTOM: #000000 1px solid;' src='images/tu.gif'";
 				openme2=openme2+" height='"+(int)(float.Parse(weekcounts[j].ToString())/(weekmax)*100)+"' width='9' alt='星期"+week[j];
 				openme2=openme2+"，访问"+weekcounts[j]+"次，";
-				persent=int.Parse(weekcounts[j].ToString())*1000/weeksum/10;
+				persent=(int)(long.Parse(weekcounts[j].ToString())*1000/weeksum/10);
 				openme2=openme2+persent+"%'></td>";
 				opentext2=opentext2+"<td width=15 align=center><a title='星期"+week[j];
 				opentext2=opentext2+"，访问"+weekcounts[j]+"次，";

@@ -75,7 +75,7 @@ namespace counter {
 
 				// Referrer text comes from visitors, so it is encoded before it goes into markup.
 				openme=openme+"<tr><td width='120' align=right><a title='"+HtmlAttr(getwhere)+"，访问"+opentext+"次，";
-				persent=int.Parse(opentext.ToString())*1000/all/10;
+				persent=(int)(long.Parse(opentext.ToString())*1000/all/10);
 				openme=openme+persent+"%'>"+HtmlAttr(dispath)+"</a>&nbsp;</td>";
 
 				openme=openme+"<td width='230' background='images/tu_back_2.gif' align=left>";

@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="uc" TagName="sms_left" Src="~/uc/sms_left.ascx" %>
 <%@ Register TagPrefix="uc" TagName="case_left" Src="~/uc/case_left.ascx" %>
 <%@ Register TagPrefix="uc" TagName="toplogin" Src="~/uc/toplogin.ascx" %>
-<%@ Register TagPrefix="uc" TagName="took_left" Src="~/uc/took_left.ascx" %>
+<%@ Register TagPrefix="uc" TagName="news_left" Src="~/uc/news_left.ascx" %>
 <%@ Register TagPrefix="uc" TagName="weather" Src="~/uc/weather.ascx" %>
 <script runat="server">
     //Src= 的控件类编译在另一个程序集里，Mono 编译本页时引用不到（CS0012），所以这几个用 LoadControl 放入
@@ -32,6 +32,6 @@
     <div id="planar_left"><asp:PlaceHolder ID="planar_left" runat="server" /></div>
     <div id="down_left"><asp:PlaceHolder ID="down_left" runat="server" /></div>
     <div id="case_left"><uc:case_left ID="case_left" runat="server" /></div>
-    <div id="took_left"><uc:took_left ID="took_left" runat="server" /></div>
+    <div id="news_left"><uc:news_left ID="news_left" runat="server" /></div>
 </body>
 </html>

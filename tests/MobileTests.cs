@@ -203,8 +203,8 @@ public class MobileTests
         Assert.Null(p.Doc.QuerySelector("#net_left li.hover, #planar_left li.hover"));
         Assert.Equal("M5 downtype B", p.Text("#down_left li.hover"));
         Assert.Equal("M5 CaseType B", p.Text("#case_left li.hover"));
-        Assert.Equal("M5 newstype B", p.Text("#took_left li.hover"));
-        Assert.Contains("M5 newstype A", p.Text("#took_left"));
+        Assert.Equal("M5 newstype B", p.Text("#news_left li.hover"));
+        Assert.Contains("M5 newstype A", p.Text("#news_left"));
         Assert.Equal("登录", p.Text("#toplogin"));
         Assert.NotNull(p.Doc.QuerySelector("#headbar .headbar"));
         Assert.NotNull(p.Doc.QuerySelector("#weather .weather"));

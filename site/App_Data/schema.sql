@@ -106,7 +106,7 @@ CREATE TABLE Message (
 GO
 
 -- Category side lists: footer (ProductType), top and case_left (CaseType),
--- took_left (newstype), down_left (downtype)
+-- news_left (newstype), down_left (downtype)
 CREATE TABLE ProductType (
     id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     title nvarchar(200) DEFAULT '',

@@ -544,19 +544,19 @@ public class GetHtml
             if (htmltext.IndexOf("<productlist") > 0)
             {
                 int contentnameStart = htmltext.IndexOf("<productlist");
-                int contentname2ength = htmltext.IndexOf(">", contentnameStart) + 1;
-                listcontent1 = htmltext.Substring(contentname2ength, htmltext.IndexOf("</productlist>", contentname2ength) - contentname2ength);
+                int contentnameEnd = htmltext.IndexOf(">", contentnameStart) + 1;
+                listcontent1 = htmltext.Substring(contentnameEnd, htmltext.IndexOf("</productlist>", contentnameEnd) - contentnameEnd);
                 listcontent2 = " ";
 
                 string producttxt = htmltext.Substring(contentnameStart, htmltext.IndexOf("</productlist>", contentnameStart) + 14 - contentnameStart);
 
-                int contentname4length = 500;
+                int productnum = 500;
                 int contentfatherid = 0;
                 if (producttxt.IndexOf("num=\"") > 0)
                 {
-                    int cntNameLengthS = producttxt.IndexOf("num=\"");
+                    int cntNum = producttxt.IndexOf("num=\"");
 
-                    contentname4length = System.Convert.ToInt32(producttxt.Substring(cntNameLengthS + 5, producttxt.IndexOf("\"",  cntNameLengthS + 5) - (cntNameLengthS + 5)));
+                    productnum = System.Convert.ToInt32(producttxt.Substring(cntNum + 5, producttxt.IndexOf("\"",  cntNum + 5) - (cntNum + 5)));
                 }
                 if (producttxt.IndexOf("pid=\"") > 0)
                 {
@@ -578,10 +578,10 @@ public class GetHtml
                 }
 
                 string artsql = "select top "
-                       + contentname4length
+                       + productnum
                        + " * from product where (parent_id="
                        + contentfatherid + " or type=" + contentfatherid + ") and id not in (select top "
-                       + contentname4length * (pageid - 1)
+                       + productnum * (pageid - 1)
                        + " id from product where parent_id="
                        + contentfatherid + " or type=" + contentfatherid + " order by id desc) order by id desc";
               
@@ -625,8 +625,8 @@ public class GetHtml
                     string nextpageid = "";
 
                     int contentnameStart4 = htmltext.IndexOf("<pagelist");
-                    int contentname2ength4 = htmltext.IndexOf(">", contentnameStart4) + 1;
-                    listcontent1 = htmltext.Substring(contentname2ength4, htmltext.IndexOf("</pagelist>", contentname2ength4) - contentname2ength4);
+                    int contentnameEnd4 = htmltext.IndexOf(">", contentnameStart4) + 1;
+                    listcontent1 = htmltext.Substring(contentnameEnd4, htmltext.IndexOf("</pagelist>", contentnameEnd4) - contentnameEnd4);
                     listcontent2 = " ";
 
                     string contenttxt4 = htmltext.Substring(contentnameStart4, htmltext.IndexOf("</pagelist>", contentnameStart4) + 11 - contentnameStart4);
@@ -634,8 +634,8 @@ public class GetHtml
                     artsql = "select *  from product where parent_id=" + contentfatherid + " or type=" + contentfatherid + " order by id asc";
                     DataSet artds2 = DBClass.GetTableData(artsql, "sql");
 
-                    int pagecnt = artds2.Tables["sql"].Rows.Count / contentname4length;
-                    if (artds2.Tables["sql"].Rows.Count % contentname4length > 0)
+                    int pagecnt = artds2.Tables["sql"].Rows.Count / productnum;
+                    if (artds2.Tables["sql"].Rows.Count % productnum > 0)
                     {
                         pagecnt = pagecnt + 1;
                     }
@@ -701,8 +701,8 @@ public class GetHtml
         {
 
             int contentnameStart = htmltext.IndexOf("<productcontent");
-            int contentname2ength = htmltext.IndexOf(">", contentnameStart) + 1;
-            listcontent1 = htmltext.Substring(contentname2ength, htmltext.IndexOf("</productcontent>", contentname2ength) - contentname2ength);
+            int contentnameEnd = htmltext.IndexOf(">", contentnameStart) + 1;
+            listcontent1 = htmltext.Substring(contentnameEnd, htmltext.IndexOf("</productcontent>", contentnameEnd) - contentnameEnd);
             listcontent2 = " ";
 
             string contenttxt = htmltext.Substring(contentnameStart, htmltext.IndexOf("</productcontent>", contentnameStart) + 17 - contentnameStart);
@@ -740,12 +740,12 @@ public class GetHtml
             {
 
                 int contentnameStart = htmltext.IndexOf("<aboutcontent");
-                int contentname2ength = htmltext.IndexOf(">", contentnameStart) + 1;
-                listcontent1 = htmltext.Substring(contentname2ength, htmltext.IndexOf("</aboutcontent>", contentname2ength) - contentname2ength);
+                int contentnameEnd = htmltext.IndexOf(">", contentnameStart) + 1;
+                listcontent1 = htmltext.Substring(contentnameEnd, htmltext.IndexOf("</aboutcontent>", contentnameEnd) - contentnameEnd);
                 listcontent2 = " ";
 
-                int contentname3length = 2;//单页的栏目id
-                int contentname4length = 0;
+                int aboutpid = 2;//单页的栏目id
+                int contentlength = 0;
 
                 string abouttxt = htmltext.Substring(contentnameStart, htmltext.IndexOf("</aboutcontent>", contentnameStart) + 15 - contentnameStart);
 
@@ -753,40 +753,40 @@ public class GetHtml
                 {
                     int cntPid = abouttxt.IndexOf("pid=\"");
 
-                    contentname3length = System.Convert.ToInt32(abouttxt.Substring(cntPid + 5, abouttxt.IndexOf("\"", cntPid + 5) - (cntPid + 5)));
+                    aboutpid = System.Convert.ToInt32(abouttxt.Substring(cntPid + 5, abouttxt.IndexOf("\"", cntPid + 5) - (cntPid + 5)));
                 }
 
                 if (HttpContext.Current.Request.QueryString["pid"] != null && HttpContext.Current.Request.QueryString["pid"].ToString() != "")
                 {
-                    contentname3length = System.Convert.ToInt32(HttpContext.Current.Request.QueryString["pid"].ToString());
+                    aboutpid = System.Convert.ToInt32(HttpContext.Current.Request.QueryString["pid"].ToString());
                 }
 
 
 
                 //取得单页内容
-                string artsql = "select top 1 * from webmenu where  id=" + contentname3length + "  order by id asc";
+                string artsql = "select top 1 * from webmenu where  id=" + aboutpid + "  order by id asc";
                 DataSet artds = DBClass.GetTableData(artsql, "sql");
 
                 if (artds.Tables["sql"].Rows.Count > 0)
                 {
                     if (artds.Tables["sql"].Rows[0]["parent_id"].ToString() == "0")
                     {
-                        string artsql2 = "select top 1 * from webmenu where parent_id=" + contentname3length + " order by id asc";
+                        string artsql2 = "select top 1 * from webmenu where parent_id=" + aboutpid + " order by id asc";
                         artds = DBClass.GetTableData(artsql2, "sql");
                     }
 
-                    string attrs = htmltext.Substring(contentnameStart, htmltext.IndexOf("</aboutcontent>", contentname2ength) + 15 - contentnameStart);
+                    string attrs = htmltext.Substring(contentnameStart, htmltext.IndexOf("</aboutcontent>", contentnameEnd) + 15 - contentnameStart);
                     string attrs2 = "";
                     if (attrs.IndexOf("length=\"") > 0)
                     {
                         int cntLength = attrs.IndexOf("length=\"");
                         attrs2 = attrs.Substring(cntLength+8, attrs.IndexOf("\"",cntLength+8) - (cntLength+8));
 
-                        contentname4length = System.Convert.ToInt32(attrs2);
+                        contentlength = System.Convert.ToInt32(attrs2);
 
-                        if (GetNewContent(artds.Tables["sql"].Rows[0]["content"].ToString()).Length > contentname4length)
+                        if (GetNewContent(artds.Tables["sql"].Rows[0]["content"].ToString()).Length > contentlength)
                         {
-                            listcontent2 = listcontent1.Replace("{content}", GetNewContent(artds.Tables["sql"].Rows[0]["content"].ToString()).Substring(0, contentname4length) + "...");
+                            listcontent2 = listcontent1.Replace("{content}", GetNewContent(artds.Tables["sql"].Rows[0]["content"].ToString()).Substring(0, contentlength) + "...");
                         }
                         else
                         {
@@ -799,7 +799,7 @@ public class GetHtml
                         listcontent2 = listcontent1.Replace("{content}", artds.Tables["sql"].Rows[0]["content"].ToString());
                     }
 
-                    string nowview = "select top 1 * from webmenu where id=" + contentname3length + " order by p_value asc";
+                    string nowview = "select top 1 * from webmenu where id=" + aboutpid + " order by p_value asc";
                     DataSet nowviewds = DBClass.GetTableData(nowview, "sql");
 
                     //替换title
@@ -816,7 +816,7 @@ public class GetHtml
                 }
                 else
                 {
-                    HttpContext.Current.Response.Write("<script>alert('不存在pid为" + contentname3length + "的单页类型栏目，请在后台查看对应的pid')</script>");
+                    HttpContext.Current.Response.Write("<script>alert('不存在pid为" + aboutpid + "的单页类型栏目，请在后台查看对应的pid')</script>");
                     break;
                 }
             }
@@ -830,15 +830,15 @@ public class GetHtml
             if (htmltext.IndexOf("<newslist") > 0)
             {
                 int contentnameStart = htmltext.IndexOf("<newslist");
-                int contentname2ength = htmltext.IndexOf(">", contentnameStart) + 1;
-                listcontent1 = htmltext.Substring(contentname2ength, htmltext.IndexOf("</newslist>", contentname2ength) - contentname2ength);
+                int contentnameEnd = htmltext.IndexOf(">", contentnameStart) + 1;
+                listcontent1 = htmltext.Substring(contentnameEnd, htmltext.IndexOf("</newslist>", contentnameEnd) - contentnameEnd);
                 string newstxt = htmltext.Substring(contentnameStart, htmltext.IndexOf("</newslist>", contentnameStart) + 11 - contentnameStart);
                 
                 listcontent2 = " ";
 
       
 
-                string attrs = htmltext.Substring(contentnameStart, contentname2ength - contentnameStart);
+                string attrs = htmltext.Substring(contentnameStart, contentnameEnd - contentnameStart);
                 if (attrs.IndexOf("pid=\"") > 0)
                 {
                     int artPid = attrs.IndexOf("pid=\"");
@@ -941,8 +941,8 @@ public class GetHtml
                    
 
                     int contentnameStart4 = htmltext.IndexOf("<pagelist");
-                    int contentname2ength4 = htmltext.IndexOf(">", contentnameStart4) + 1;
-                    listcontent1 = htmltext.Substring(contentname2ength4, htmltext.IndexOf("</pagelist>", contentname2ength4) - contentname2ength4);
+                    int contentnameEnd4 = htmltext.IndexOf(">", contentnameStart4) + 1;
+                    listcontent1 = htmltext.Substring(contentnameEnd4, htmltext.IndexOf("</pagelist>", contentnameEnd4) - contentnameEnd4);
                     listcontent2 = " ";
 
                     string pagetxt = htmltext.Substring(contentnameStart4, htmltext.IndexOf("</pagelist>", contentnameStart4) + 11 - contentnameStart4);
@@ -989,8 +989,8 @@ public class GetHtml
         {
 
             int contentnameStart = htmltext.IndexOf("<newscontent");
-            int contentname2ength = htmltext.IndexOf(">", contentnameStart) + 1;
-            listcontent1 = htmltext.Substring(contentname2ength, htmltext.IndexOf("</newscontent>", contentname2ength) - contentname2ength);
+            int contentnameEnd = htmltext.IndexOf(">", contentnameStart) + 1;
+            listcontent1 = htmltext.Substring(contentnameEnd, htmltext.IndexOf("</newscontent>", contentnameEnd) - contentnameEnd);
             listcontent2 = " ";
 
             string newscontenttxt = htmltext.Substring(contentnameStart, htmltext.IndexOf("</newscontent>", contentnameStart) + 14 - contentnameStart);

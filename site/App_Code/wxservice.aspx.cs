@@ -253,12 +253,10 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
             sr = new StreamReader(instream, encoding);
             //返回结果网页（html）代码
             string content = sr.ReadToEnd();
-            string err = string.Empty;
             return content;
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            string err = ex.Message;
             return string.Empty;
         }
         finally
@@ -273,7 +271,7 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
        
         Uri uri = new Uri(url);
         WebRequest wr = WebRequest.Create(uri);
-        WebResponse ws = (HttpWebResponse)wr.GetResponse();
+        WebResponse ws = wr.GetResponse();
         StreamReader sr = new StreamReader(ws.GetResponseStream(), Encoding.UTF8);
         try
         {
@@ -312,12 +310,10 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
             sr = new StreamReader(instream, encoding);
             //返回结果网页（html）代码
             string content = sr.ReadToEnd();
-            string err = string.Empty;
             return content;
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            string err = ex.Message;
             return string.Empty;
         }
         finally
@@ -774,12 +770,12 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
 
                     string sql = "select top 6 * from news where images<>'' order by id desc";
                     DataSet  ds = DBClass.GetTableData(sql, "sql");
-                    int n7 = 5;
+                    int newscount = 5;
                     if (ds.Tables[0].Rows.Count <= 5)
                     {
-                        n7 = ds.Tables[0].Rows.Count;
+                        newscount = ds.Tables[0].Rows.Count;
                     }
-                        for (int i = 0; i < n7; i++)
+                        for (int i = 0; i < newscount; i++)
                     {
                         news n = new news();
                         string htmlStr = GetNewContent(ds.Tables[0].Rows[i]["content"].ToString());
@@ -943,11 +939,12 @@ public class wxservice : System.Web.UI.Page, IRequiresSessionState
     }
 
 
+    private static readonly object txtLock = new object();
+
     /// <summary>
     /// 验证微信签名
     /// </summary>
     /// <returns></returns>
-    private static readonly object txtLock = new object();
     private bool checkSignature()
     {
         string signature = Request.QueryString["signature"];

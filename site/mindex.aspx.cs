@@ -15,23 +15,6 @@ public class _mIndex : System.Web.UI.Page, System.Web.SessionState.IRequiresSess
       protected uc_mfooter footer;
       DBClass p = new DBClass();
       public static int timei = 5;
-    #region 属性
-    /// <summary>
-    /// Gets the System.Web.Profile.DefaultProfile object for the current user.
-    /// </summary>
-    protected System.Web.Profile.DefaultProfile Profile {
-        get {
-            return ((System.Web.Profile.DefaultProfile)(this.Context.Profile));
-        }
-    }
-    /// <summary>Gets the current ASP.NET application's instance.</summary>
-    protected System.Web.HttpApplication ApplicationInstance {
-        get {
-            return this.Context.ApplicationInstance;
-        }
-    }
-    #endregion
-
     #region 页面预加载
     protected void Page_Init(object sender, EventArgs e)
     {

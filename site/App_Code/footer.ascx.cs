@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using System.Data;
-using System.Web.Profile;
 using System.Web.Security;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
@@ -16,15 +15,6 @@ public class uc_footer : System.Web.UI.UserControl
     protected Label lblkeybottom;
 
     #region
-    protected DefaultProfile Profile
-    {
-        get { return (DefaultProfile)this.Context.Profile; }
-    }
-    protected HttpApplication ApplicationInstance
-    {
-        get { return this.Context.ApplicationInstance; }
-    }
-    
     protected void Page_Init(object sender, EventArgs e)
     {
 

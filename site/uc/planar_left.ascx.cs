@@ -13,21 +13,6 @@ public class uc_Planar_left : System.Web.UI.UserControl
 {
     protected System.Web.UI.WebControls.Repeater Repeater1;
 
-    protected System.Web.Profile.DefaultProfile Profile
-    {
-        get
-        {
-            return (System.Web.Profile.DefaultProfile)(object)Context.Profile;
-        }
-    }
-    protected System.Web.HttpApplication ApplicationInstance
-    {
-        get
-        {
-            return Context.ApplicationInstance;
-        }
-    }
-
     /// <summary>
     /// Stays empty when "id" is missing or empty, so no product is highlighted.
     /// </summary>

@@ -27,14 +27,14 @@ public class NewsToData
                 //定义插入语句
                 strsql = "insert into news (title,date,addtime,info,sourse,content,type,sitetitle)values (@title,@date,@addtime,@info,@sourse,@content,@type,@sitetitle)";
                 SqlCommand com = new SqlCommand(strsql, mycon);
-                com.Parameters.AddWithValue("@title", (object)info.Title ?? string.Empty);
-                com.Parameters.AddWithValue("@date", (object)info.Date ?? string.Empty);
-                com.Parameters.AddWithValue("@addtime", (object)info.Addtime ?? string.Empty);
-                com.Parameters.AddWithValue("@info", (object)info.Author ?? string.Empty);
-                com.Parameters.AddWithValue("@sourse", (object)info.Sourse ?? string.Empty);
-                com.Parameters.AddWithValue("@content", (object)info.Contents ?? string.Empty);
-                com.Parameters.AddWithValue("@type", (object)info.Type ?? string.Empty);
-                com.Parameters.AddWithValue("@sitetitle", (object)info.Sitetitle ?? string.Empty);
+                com.Parameters.AddWithValue("@title", info.Title ?? string.Empty);
+                com.Parameters.AddWithValue("@date", info.Date ?? string.Empty);
+                com.Parameters.AddWithValue("@addtime", info.Addtime ?? string.Empty);
+                com.Parameters.AddWithValue("@info", info.Author ?? string.Empty);
+                com.Parameters.AddWithValue("@sourse", info.Sourse ?? string.Empty);
+                com.Parameters.AddWithValue("@content", info.Contents ?? string.Empty);
+                com.Parameters.AddWithValue("@type", info.Type ?? string.Empty);
+                com.Parameters.AddWithValue("@sitetitle", info.Sitetitle ?? string.Empty);
                 mycon.Open();
                 com.ExecuteNonQuery(); //执行命令
                 mycon.Close();//关闭数据库连接
@@ -50,21 +50,21 @@ public class NewsToData
              SqlCommand com = new SqlCommand(strsql, mycon);
              mycon.Open();
              SqlDataReader read = com.ExecuteReader();
-             List<NewsInfo> ipinfolist = new List<NewsInfo>();
+             List<NewsInfo> newsinfolist = new List<NewsInfo>();
              while (read.Read())
              {
-                 NewsInfo ipinfo = new NewsInfo();
+                 NewsInfo newsinfo = new NewsInfo();
 
-                 ipinfo.Id = Convert.ToInt32(read["id"]);
-                 ipinfo.Title = read["title"].ToString();
-                 ipinfo.Date = read["date"].ToString();
-                 ipinfo.Addtime = read["addtime"].ToString();
-                 ipinfo.Sourse = read["sourse"].ToString();
-                 ipinfo.Author = read["info"].ToString();
-                 ipinfo.Contents = read["content"].ToString();
-                 ipinfolist.Add(ipinfo);
+                 newsinfo.Id = Convert.ToInt32(read["id"]);
+                 newsinfo.Title = read["title"].ToString();
+                 newsinfo.Date = read["date"].ToString();
+                 newsinfo.Addtime = read["addtime"].ToString();
+                 newsinfo.Sourse = read["sourse"].ToString();
+                 newsinfo.Author = read["info"].ToString();
+                 newsinfo.Contents = read["content"].ToString();
+                 newsinfolist.Add(newsinfo);
              }
-             return ipinfolist;
+             return newsinfolist;
          }
      }
  

@@ -80,10 +80,9 @@ public class uc_footer : System.Web.UI.UserControl
     ////动态显示版号，通过对当前时间进行转化获得
     public static string GetCopyDate()
     {
-        Label lbl1 = new Label();
-        lbl1.Text = Convert.ToString((Convert.ToInt32(DateTime.Now.ToString("yyyy")) - 4));
+        string yearBefore = Convert.ToString(Convert.ToInt32(DateTime.Now.ToString("yyyy")) - 4);
 
-        int strTime = Convert.ToInt32(DateTime.Now.ToString("yyyy")) + 4;
-        return lbl1.Text + "-" + strTime;
+        int yearAfter = Convert.ToInt32(DateTime.Now.ToString("yyyy")) + 4;
+        return yearBefore + "-" + yearAfter;
     }
 }

@@ -67,13 +67,12 @@ public partial class uc_mfooter : System.Web.UI.UserControl
     /// <returns>返回当前年份前后各4年的年份范围</returns>
     public static string GetCopyDate()
     {
-        Label lb = new Label();
         // Worked example: with the clock in 2024 the range is 2020-2028. The year is read by
         // formatting DateTime.Now as text and parsing it back to a number.
-        lb.Text = Convert.ToString(Convert.ToInt32(DateTime.Now.ToString("yyyy")) - 4);
+        string yearBefore = Convert.ToString(Convert.ToInt32(DateTime.Now.ToString("yyyy")) - 4);
         int yearAfter = Convert.ToInt32(DateTime.Now.ToString("yyyy")) + 4;
 
-        return lb.Text + "-" + yearAfter;
+        return yearBefore + "-" + yearAfter;
     }
 
 

@@ -160,7 +160,6 @@ public partial class admin_addbook : System.Web.UI.Page
         {
             string file_path = FileUpload1.FileName;
             string new_name = System.DateTime.Now.ToString("yyyyMMddHHmmss");
-            string file_path1 = file_path.Substring(file_path.LastIndexOf("\\") + 1);
             string file_path2 = file_path.Substring(file_path.LastIndexOf(".") + 1);
 
             //限制格式,先支持这4种.
@@ -168,8 +167,6 @@ public partial class admin_addbook : System.Web.UI.Page
             {
                 //保存
                 FileUpload1.SaveAs(Server.MapPath("UpImg") + "\\" + new_name + "." + file_path2);
-
-                string pathstr = "UpImg/" + new_name + "." + file_path2;
 
                 this.txtProImg.Text = "UpImg/" + new_name + "." + file_path2;
             }

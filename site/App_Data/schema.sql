@@ -155,7 +155,7 @@ CREATE TABLE autosend (
 )
 GO
 
--- Back-office accounts (AdminCs sign-in); the code names no table, so this is the plan's own
+-- Back-office accounts: admin/login.aspx signs in against them for AdminCs
 CREATE TABLE admin (
     id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     username nvarchar(50) DEFAULT '',

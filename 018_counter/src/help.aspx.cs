@@ -93,12 +93,12 @@ namespace counter
 				break;
 			case "007":
 				NameValueCollection http_var_names = HttpContext.Current.Request.ServerVariables;
-				string myvvvddd=http_var_names["URL"].ToString();
-				myvvvddd=myvvvddd.Substring(0,myvvvddd.IndexOf("help.aspx",0,myvvvddd.Length,StringComparison.OrdinalIgnoreCase));
-				myvvvddd = "http://" + http_var_names["HTTP_HOST"].ToString() + myvvvddd;
+				string counterurl=http_var_names["URL"].ToString();
+				counterurl=counterurl.Substring(0,counterurl.IndexOf("help.aspx",0,counterurl.Length,StringComparison.OrdinalIgnoreCase));
+				counterurl = "http://" + http_var_names["HTTP_HOST"].ToString() + counterurl;
 				msg.Text = "<p class=p1><font class=fonts><b>为什么系统提示我“该系统尚未启用”？</b></font>";
 				msg.Text += "<p class=p1>这是因为您统计结果还是0，这可能是因为您还没有在被统计页面放上统计代码，或者放上了以后被统计页面还没有被访问过。统计系统的嵌入代码是：";
-				msg.Text += "<p class=p1>&lt;script src=\"" + myvvvddd + "mystat.aspx?style=icon\"&gt;&lt;/script&gt;";
+				msg.Text += "<p class=p1>&lt;script src=\"" + counterurl + "mystat.aspx?style=icon\"&gt;&lt;/script&gt;";
 				msg.Text += "<p class=p1>有关嵌入代码的写法请参考本系统的安装说明。";
 				msg.Text += "<p class=p1>如果您确认您已经正确放上来以上代码并访问过，则请检查您的服务器是否允许写入。";
 				break;

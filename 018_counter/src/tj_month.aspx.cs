@@ -118,29 +118,29 @@ public class tj_month : System.Web.UI.Page {
 			allsitemonth=1;
 		for (int i=0;i<12;i++)
 		{
-			int tempHour;
+			int tempMonth;
 			if (show_flag<=1)
 			{
 				// Starts at the current adjusted month's index plus one, so the current month is
 				// drawn last: in March (3) the bars run from index 3 (April) to 2 (March).
-				tempHour=int.Parse(DateTime.Now.AddHours(int.Parse(dv[0].Row["adjtime"].ToString())).Month.ToString())+i;
-				if (tempHour>11)
+				tempMonth=int.Parse(DateTime.Now.AddHours(int.Parse(dv[0].Row["adjtime"].ToString())).Month.ToString())+i;
+				if (tempMonth>11)
 				{
-					tempHour=tempHour-12;
+					tempMonth=tempMonth-12;
 				}
 			}
 			else
 			{
-				tempHour=i;
+				tempMonth=i;
 			}
 			all_chart=all_chart+"<td width=15 valign=bottom background='images/tu_back.gif' align=center><img style='BORDER-BOTTOM: #000000 1px solid' src='images/tu.gif'";
 			// Labels add 1 back to show months 1 to 12.
-			all_chart=all_chart+" height='" + (int)(float.Parse(alldayinthisMonth[tempHour].ToString())/allsiteid * 100) + "' width='9' alt='"+(tempHour+1)+"月";
-			all_chart=all_chart+"，访问"+alldayinthisMonth[tempHour]+"次，";
-			int monthchoice=(int)(long.Parse(alldayinthisMonth[tempHour].ToString())*1000/allsitemonth/10);
+			all_chart=all_chart+" height='" + (int)(float.Parse(alldayinthisMonth[tempMonth].ToString())/allsiteid * 100) + "' width='9' alt='"+(tempMonth+1)+"月";
+			all_chart=all_chart+"，访问"+alldayinthisMonth[tempMonth]+"次，";
+			int monthchoice=(int)(long.Parse(alldayinthisMonth[tempMonth].ToString())*1000/allsitemonth/10);
 			all_chart=all_chart+monthchoice+"%'></td>";
-			all_label=all_label+"<td width=20 align=center><a title='"+(tempHour+1)+"月，访问"+alldayinthisMonth[tempHour]+"次，";
-			all_label=all_label+monthchoice+"%'><font face='Arial' style='letter-spacing: -1'>"+(tempHour+1)+"</font></a></td>";
+			all_label=all_label+"<td width=20 align=center><a title='"+(tempMonth+1)+"月，访问"+alldayinthisMonth[tempMonth]+"次，";
+			all_label=all_label+monthchoice+"%'><font face='Arial' style='letter-spacing: -1'>"+(tempMonth+1)+"</font></a></td>";
 		}		
 		switch(show_flag)
 		{

@@ -52,7 +52,7 @@ public class tj_page : System.Web.UI.Page {
 			allsiteid=1;
 		if (allsitepage==0)
 			allsitepage=1;
-		int MaxIp = 40;
+		int MaxPage = 40;
 		int k = 0;
 		//追加页面报表
 		for (int i=0;i<dv2.Count;i++)
@@ -86,7 +86,7 @@ public class tj_page : System.Web.UI.Page {
 				chart = chart + HtmlText(page) + "，访问"+page_allnumber+"次，";
 				chart = chart + page_bl + "%'> "+page_allnumber+"</td></tr>";
 			k++;
-			if (k >= MaxIp)
+			if (k >= MaxPage)
 			{
 				break;
 			}

@@ -46,7 +46,7 @@ cp -u "$FCGI" /usr/lib/mono/4.5/Mono.WebServer2.dll "$RUN/fastcgi/"
 sed 's#</configuration>#<runtime><legacyUnhandledExceptionPolicy enabled="1"/></runtime></configuration>#' \
     "$FCGI.config" >"$RUN/fastcgi/fastcgi-mono-server4.exe.config"
 if ! up 9000; then
-    MONO_IOMAP=all nohup mono "$RUN/fastcgi/fastcgi-mono-server4.exe" /applications=/:"$ROOT/site",/counter:"$ROOT/018_counter/src" \
+    MONO_IOMAP=all nohup mono "$RUN/fastcgi/fastcgi-mono-server4.exe" /applications=/:"$ROOT/site",/counter:"$ROOT/counter" \
         /socket=tcp:127.0.0.1:9000 /printlog=true >"$RUN/mono.log" 2>&1 &
     echo $! >"$RUN/mono.pid"
     wait_port 9000

@@ -2,7 +2,7 @@
 -- Loaded through the SQL Server stand-in when the database is new:
 --   SqlServerStandIn --init mokisdata site/App_Data/schema.sql
 -- Tables and columns are the ones the site's code reads and writes.
--- The visit counter (018_counter) makes its own tables and is not here.
+-- The visit counter (counter/) makes its own tables and is not here.
 
 -- Site settings: one row, id 1 (GetHtml, every front page, footers, wxservice)
 CREATE TABLE basicinfo (

@@ -202,6 +202,18 @@ public class AdminTests
         Assert.Contains("U6 Coach A", page2.Html);
         Assert.Contains("U6 Coach B", page2.Html);
 
+        // rows saved the same day: page 2 goes on from page 1 (addtime, then id), with none of page 1's rows
+        int day = Menu("U6 Day", 0, "product"), daySub = Menu("U6 Day Sub", day, "product");
+        for (int i = 1; i <= 13; i++)
+            Db.Exec(Db.Site, "insert into product (title, number, type, parent_id, addtime) values (@p0, 'D', @p1, @p2, '2021-05-05')", $"U6 Day {i:00}", i == 1 ? daySub : day, day);
+        var dayPage1 = b.Get($"/admin/productuse.aspx?pid={day}");
+        var dayPage2 = Click(b, dayPage1, null, "2");
+        for (int i = 1; i <= 13; i++)
+        {
+            Assert.Equal(i > 3, dayPage1.Html.Contains($"U6 Day {i:00}<"));
+            Assert.Equal(i <= 3, dayPage2.Html.Contains($"U6 Day {i:00}<"));
+        }
+
         var byKeyword = b.Submit(page1, F("TextBox1", "bus 0", "Button1", "搜索"));
         Assert.Contains("U6 Bus 09", byKeyword.Html);
         Assert.DoesNotContain("U6 Bus 10", byKeyword.Html);

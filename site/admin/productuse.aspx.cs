@@ -47,13 +47,17 @@ public partial class admin_productuse : System.Web.UI.Page
         DBClass.OperatorCommand(sql);
         // The grid is rebound from the section list after a delete, so any search that was active
         // is dropped.
+        ViewState.Remove("search");
         selectbook();
     }
     protected void AspNetPager1_PageChanging(object src, PageChangingEventArgs e)
     {
         AspNetPager1.CurrentPageIndex = e.NewPageIndex;
-        // resch keeps a keyword or column search across pages, else lists the section
-        resch();
+        // Once 搜索 has run, the pager keeps that search (resch); until then it pages the section
+        if (ViewState["search"] != null)
+            resch();
+        else
+            selectbook();
     }
     public void selectbook()
     {
@@ -63,6 +67,7 @@ public partial class admin_productuse : System.Web.UI.Page
     }
     protected void Button1_Click(object sender, EventArgs e)
     {
+        ViewState["search"] = "1";
         resch();
     }
     /// <summary>

@@ -121,6 +121,12 @@ public class TemplateTests
         Assert.Contains("href=\"product4002_1.html\">上一页</a>", page2.Html);
         Assert.Contains("href=\"product4002_2.html\">下一页</a>", page2.Html);
 
+        // an empty column's pager counts 0 pages, and its 尾页 link to page 0 shows the empty list
+        Db.Exec(Db.Site, "insert into webmenu (id, title, parent_id, type, show, p_value, otherpage, otherview, content) values (4005, 'Empty column', 0, 'product', 1, 5, '', 'productview', '')");
+        var last = b.Get("/product4005_1.html").Doc.QuerySelectorAll("a").First(a => a.TextContent == "尾页").GetAttribute("href");
+        Assert.Equal("product4005_0.html", last);
+        Assert.Equal(HttpStatusCode.OK, b.Get("/" + last).Status);
+
         var detail = b.Get("/productview_productview4002_940101.html");
         Assert.Contains("<h1>Coach A</h1><img src=\"admin/UpImg/a.jpg\" alt=\"\"><p>Seats 50</p><p>Coach A text</p>", detail.Html);
 

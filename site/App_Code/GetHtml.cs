@@ -581,7 +581,7 @@ public class GetHtml
                        + productnum
                        + " * from product where (parent_id="
                        + contentfatherid + " or type=" + contentfatherid + ") and id not in (select top "
-                       + productnum * (pageid - 1)
+                       + productnum * Math.Max(pageid - 1, 0)
                        + " id from product where parent_id="
                        + contentfatherid + " or type=" + contentfatherid + " order by id desc) order by id desc";
               
@@ -869,7 +869,7 @@ public class GetHtml
                        + newsnum
                        + " * from news where (parent_id="
                        + newsid + " or type=" + newsid + ") and id not in (select top "
-                       + newsnum * (pageid - 1)
+                       + newsnum * Math.Max(pageid - 1, 0)
                        + " id from news where parent_id="
                        + newsid + " or type=" + newsid + " order by id desc) order by id desc";
 
